@@ -1,0 +1,39 @@
+using System.Threading;
+
+namespace Flagstone.Threads
+{
+    /// <summary>
+    /// Calls DoWorkMethod once for each SetEvent signal instead of on a polling interval.
+    /// </summary>
+    public abstract class BaseThread_Event : BaseThread
+    {
+        protected AutoResetEvent _event = new AutoResetEvent(false);
+
+        public BaseThread_Event(string threadName)
+            : base(threadName)
+        { }
+
+        protected override void WorkerMethod()
+        {
+            while (this.ThreadCanRun)
+            {
+                // Blocks until signalled; after ThreadStop the loop ends only once another
+                // SetEvent wakes it.
+                _event.WaitOne();
+
+                _threadPaused = (this.ThreadShouldPause) ? true : false;
+                if (_threadPaused)
+                    Thread.Sleep(10);
+                else
+                    DoWorkMethod();
+                _threadPaused = (this.ThreadShouldPause) ? true : false;
+            }
+        }
+
+        public void SetEvent()
+        {
+            // Several Sets before the worker wakes collapse into a single run.
+            _event.Set();
+        }
+    }
+}

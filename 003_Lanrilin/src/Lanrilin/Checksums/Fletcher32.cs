@@ -1,0 +1,87 @@
+using System;
+
+namespace Lanrilin.Checksums
+{
+    /// <summary>
+    /// 16-bit words are read little-endian, low byte first.
+    /// </summary>
+    public class Fletcher32
+    {
+        #region Generate Checksum
+
+        /// <summary>
+        /// Applies the fletcher32 checksum to the data
+        /// </summary>
+        /// <param name="DataBuffer"></param>
+        /// <param name="Offset"></param>
+        /// <param name="NumBytes"></param>
+        /// <returns></returns>
+        public static UInt32 GenChecksum(byte[] DataBuffer, UInt32 Offset, UInt32 NumBytes)
+        {
+            byte[] data;
+
+            // pad zeroes to data length to the next 16-bit boundary
+            if ((NumBytes & 1) != 0)
+            {
+                // An odd byte count gets one zero byte added so the last word is complete.
+                data = new byte[NumBytes + 1];
+            }
+            else 
+            {
+                data = new byte[NumBytes];
+            }
+
+            // Copy the data into the data-array
+            Array.Copy(DataBuffer, Offset, data, 0, NumBytes);
+
+            // Convert to 16-bit array
+            int UintIndex = 0;
+            int DataIndex = 0;
+            // Example: bytes 01 02 become word 0x0201.
+            ushort[] data16 = new ushort[data.Length / 2];
+
+            while (UintIndex < data.Length)
+            {
+                data16[DataIndex] = data[UintIndex];
+                data16[DataIndex] |= (ushort)(((ushort)data[UintIndex + 1]) << 8);
+                UintIndex += 2;
+                DataIndex++;
+            }
+
+            UInt32 lsb = 0xFFFF;
+            UInt32 msb = 0xffff;
+
+            int tlen;
+            int index = 0;
+            
+            // Reduces every 360 bytes, which is 180 words, so the sums stay within 32 bits between
+            // reductions.
+            while (NumBytes > 0)
+            {
+                tlen = NumBytes > 360 ? (int)360 : (int)NumBytes;
+                NumBytes -= (ushort)tlen;
+                
+                do 
+                {
+                    // An odd count adds the padded word and takes tlen to -1, ending the loop.
+                    lsb += (UInt32)data16[index++];
+                    msb += lsb;
+                    tlen  -= 2;
+
+                } while (tlen > 0);
+
+                // Folds the carry back in, an end-around addition modulo 65535.
+                lsb = (lsb & 0xffff) + (lsb >> 16);
+                msb = (msb & 0xffff) + (msb >> 16);
+            }
+
+            /* Second reduction step to reduce sums to 16 bits */
+            lsb = (lsb & 0xffff) + (lsb >> 16);
+            msb = (msb & 0xffff) + (msb >> 16);
+
+            // Second sum in the high 16 bits, first sum in the low 16.
+            return msb << 16 | lsb;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace Lanrilin.Common.ValueConverters
+{
+	/// <summary>
+	/// Allows values to be formatted as hex in a UI element's bound TextBox
+	/// </summary>
+	public class HexToULongConverter : ConverterBase, IValueConverter
+	{
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			try
+			{
+				ulong convertedValue = (ulong)value;
+				// Padded to sixteen digits, although the fallback below has only eight zeros.
+				return string.Format("0x{0:X16}", convertedValue);
+			}
+			catch
+			{
+				return "0x00000000";
+			}
+		}
+
+		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			string convertedValue = value as string;
+			// A null value throws here, before the try that maps bad text to 0.
+			convertedValue = Remove0xFromString(convertedValue);
+
+			ulong result;
+			try
+			{
+				result = ulong.Parse(convertedValue, NumberStyles.HexNumber);
+			}
+			catch
+			{
+				result = 0;
+			}
+			return result;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace Lanrilin.Interfaces
+{
+    /// <summary>
+    /// Types of standard layouts for a digitizer image.
+    /// </summary>
+    public enum ImageLayouts : byte   
+    {
+        /// <summary>
+        /// Single image.
+        /// </summary>
+        Single,
+
+        /// <summary>
+        /// Dual-image for redundancy.
+        /// </summary>
+        Dual
+    }
+}

@@ -1,0 +1,264 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.IO;
+using System.Xml.Serialization;
+using Lanrilin.ExtAccess;
+using Lanrilin.Common.XML;
+using Lanrilin.Common.IO;
+using System.Diagnostics;
+
+namespace Models
+{
+    /// <summary>
+    /// Root of the XML settings file holding every lookup table used to generate the firmware's C
+    /// constant data.
+    /// </summary>
+    public class CustomMeasSystemData
+    {
+        public int Version { get; set; }
+        public ushort RequiredBridgeFwVersion { get; set; }
+
+        public int MaxNumMeas { get; set; }
+        public int MaxNumGroups { get; set; }
+
+        // Values not serialized in xml
+        [XmlIgnore]
+        public string SoftwareVersion{ get; set; }
+        [XmlIgnore]
+        public uint FirmwareRevision { get; set; }
+
+        // List of all settings to generate LUT tables in C
+        public List<ModeEntry> ModeLUT{ get; set; } = new List<ModeEntry>();
+        public List<ElectrodeTableEntry> ElectrodeStatesLUT{ get; set; } = new List<ElectrodeTableEntry>();
+        public List<ChannelOffsetMultiplierEntry> ChannelOffsetMultiplierLUT { get; set; } = new List<ChannelOffsetMultiplierEntry>();
+        public List<ChannelOffsetEntry> ChannelOffsetLUT { get; set; } = new List<ChannelOffsetEntry>();
+        public List<GlobalOffsetEntry> GlobalOffsetLUT{ get; set; } = new List<GlobalOffsetEntry>();
+        public List<GainEntry> GainLUT{get;set;} = new List<GainEntry>();
+        public List<ToggleFrequencyEntry> ToggleFrequencyLUT{get;set;} = new List<ToggleFrequencyEntry>();
+        public List<ApertureLengthEntry> ApertureLengthLUT{get;set;} = new List<ApertureLengthEntry>();
+        public List<RampAndDriveEntry> RampAndDriveLUT{get;set;} = new List<RampAndDriveEntry>();
+        public List<WaveformEntry> WaveformLUT{get;set;} = new List<WaveformEntry>();
+
+        /// <summary>
+        /// Loads settings from the XML beside the executing assembly and adds the software and
+        /// firmware versions. Returns null when the file is missing, fails validation or does not
+        /// deserialize.
+        /// </summary>
+        public static CustomMeasSystemData GetSystemData()
+        {
+            var currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\";
+            
+            var xmlFilename = typeof(CustomMeasSystemData).Name + ".xml";
+            var xmlFilepath = currentDir + xmlFilename;
+            
+            var firmwareFilepath = currentDir + @"FirmwareImages\Minoza1p0\Oly1p0_CustomMeas-BL.hex";
+
+            var io = new WindowsFileIO();
+            var serializer = new BasicSerializer();
+
+            CustomMeasSystemData settings = null;
+            // The parser is created before the existence check, so the firmware path is handed to
+            // it even when the file is absent.
+            var hexParser = new BoraxHexFileParser(firmwareFilepath);
+
+            if (io.Exists(xmlFilepath))
+            {
+                io.OpenString(xmlFilepath, out string xmlData);
+                var error = serializer.CheckXmlForErrors<CustomMeasSystemData>(xmlData);
+
+                if (error == null || error == string.Empty)
+                {
+                    settings = serializer.Deserialize<CustomMeasSystemData>(xmlData);
+                    if (settings != null)
+                    {
+                        // The entry assembly can be null when hosted from unmanaged code, so the
+                        // version is then left unset.
+                        var assembly = Assembly.GetEntryAssembly();
+                        if (assembly != null)
+                        {
+                            var titleFileVersion = FileVersionInfo.GetVersionInfo(assembly.Location);
+                            settings.SoftwareVersion = titleFileVersion.FileVersion;
+                        }
+                    }
+                }
+            }
+
+            // The firmware revision can only be stored on settings that loaded, so a valid hex
+            // image without XML still yields null.
+            if (io.Exists(firmwareFilepath))
+            {
+                var sysInfoROConfig = hexParser.ExtractSysInfoROConfig(Lanrilin.Common.ByteOrder.LittleEndian);
+                if ((sysInfoROConfig != null) && (settings != null))
+                {
+                    settings.FirmwareRevision = sysInfoROConfig.FirmwareRevision;
+                }
+            }
+            
+            return settings;
+        }
+
+        /// <summary>
+        /// Builds the whole C source file as one string with CRLF line endings. Table order and
+        /// field names must match the firmware's struct declarations.
+        /// </summary>
+        public string ToCustomMeasSourceCode()
+        {
+            string GenTimestamp()
+            {
+                return $"// This const data file was generated by CustomMeasSystemData.cs on {System.DateTime.Now.ToString("yyyy-MM-dd H:mm:ss")}";
+            }
+
+            var output = "/**\r\n" +
+                         " ******************************************************************************\r\n" +
+                         " * @file    CustomMeas_Oly1p0_ConstData.c\r\n" +
+                         " * @brief   This file contains the CustomMeas measurement task const data\r\n" +
+                         " *          for Minoza 1p0\r\n" +
+                         " *\r\n" +
+                         " * @date    2019-10-01\r\n" +
+                         " * @copyright(C) 2019 by Lanrilin Corporation\r\n" +
+                         " * Restrictions apply.www.vendor.example/sw-license\r\n" +
+                         " *\r\n" +
+                         " ******************************************************************************\r\n" +
+                         " */\r\n" +
+                         "\r\n" +
+                         "/** @addtogroup CustomMeasMeasurementTaskGeneric CustomMeas Measurement Task (Generic)\r\n" +
+                         " * @brief CustomMeas Measurement Task (Generic)\r\n" +
+                         " * @{\r\n" +
+                         " */";
+
+            output += "\r\n\r\n";
+            output += GenTimestamp() + "\r\n\r\n";
+
+            output += "#include <stdbool.h>\r\n"+
+                      "#include <stdlib.h>\r\n"+
+                      "#include <stdint.h>\r\n"+
+                      "#include <string.h>\r\n"+
+                      "#include \"LanrilinApi.h\"\r\n"+
+                      "#include \"CustomMeas.h\"\r\n"+
+                      "#include \"CustomMeas_Oly1p0.h\"\r\n"+
+                      "#include \"CustomMeas_Oly1p0_ConstData.h";
+            output += "\"\r\n\r\n";
+
+            // Declared with a fixed size of 16, so the XML must supply at most 16 electrode
+            // states; fewer leave the rest zero.
+            output += "const uint8_t CustomMeas_ElectrodeStatesTable[16] =\r\n"+
+                      "{\r\n";
+            
+            foreach(var entry in ElectrodeStatesLUT)
+            {
+                // IndexOf finds the first Equals match, so duplicate rows get the index of the
+                // first copy in the comment. This holds for every table below.
+                output += $"\t0x{entry.ESel3210:X2},\t// {ElectrodeStatesLUT.IndexOf(entry)} {entry.Label} {((entry.IsSupported) ? "" : "**UNUSED**")}\r\n";
+            }
+            
+            output += "};\r\n\r\n";
+
+            output += "const MutualSelfCapModeElements CustomMeas_MutualSelfCapModeTable[] =\r\n" +
+                      "{\r\n";
+            
+            foreach(var entry in ModeLUT)
+            {
+                output += $"\t// {ModeLUT.IndexOf(entry)} - {entry.Value}\r\n";
+                output += $"\t{{.cc2_vcom_sel = 0x{entry.CC2_VCOM_SEL:X2}," +
+                          $" .ds_mode_sel = 0x{entry.DS_MODE_SEL:X2}," +
+                          $" .cc2_vref_high_sel = 0x{entry.CC2_VREF_HIGH_SEL:X2}," +
+                          $" .cc2_vref_mid_sel = 0x{entry.CC2_VREF_MID_SEL:X2}," +
+                          $" .cc2_vref_low_sel = 0x{entry.CC2_VREF_LOW_SEL:X2}," +
+                          $" .cc2_vref_ramp_cnt = 0x{entry.CC2_VREF_RAMP_CNT:X2}" +
+                          $"}},\r\n";
+            }
+
+            output += "};\r\n\r\n";
+            
+            output +=  "const GainConfig_t CustomMeas_GainCfgTable[] =\r\n"+
+                       "{\r\n";
+                       
+            foreach(var entry in GainLUT)
+            {
+                output += $"\t{{.cc2_gr_mult = {entry.CC2_GR_MULT}, .cc2_gr_div = {entry.CC2_GR_DIV}, .csx_sel_g = {entry.CSx_SEL_G}, .sdm_range = {entry.SDM_RANGE}}},\t// {GainLUT.IndexOf(entry)} - Gain: {entry.Value}\r\n";
+            }
+
+            output += "};\r\n\r\n";
+            
+            output += "const GlobalOffsetConfig_t CustomMeas_GlobalOffsetTable[] =\r\n" +
+                      "{\r\n";
+            
+            var os_index = 0;
+            // Only non-negative offsets are emitted, and os_index counts just those, so C indices
+            // differ from GlobalOffsetLUT positions when negatives are present. The sign field
+            // G_OS_P is never written.
+            foreach(var entry in GlobalOffsetLUT)
+            {
+                if(entry.Value >= 0)
+                    output += $"\t{{.g_os_cm = {entry.G_OS_CM}, .g_os_td_2x = {entry.G_OS_TD_2X}, .os_2x_g = {entry.OS_2X_G}, .g_os_td = {entry.G_OS_TD}}},\t// {os_index++} - Offset: {entry.Value}\r\n";
+            }
+
+            output += "};\r\n\r\n";
+
+            output += "const ChannelOffsetMultConfig_t CustomMeas_ChannelOffsetMultTable[] =\r\n" +
+                      "{\r\n";
+
+            foreach(var entry in ChannelOffsetMultiplierLUT)
+            {
+                output += $"\t{{.ch_os_td_2x = {entry.TD_2X}, .ch_os_cm_2x = {entry.CM_2X}, .ch_os_cm = {entry.CM}}},\t// {ChannelOffsetMultiplierLUT.IndexOf(entry)} - Multiplier: {entry.Value}\r\n";
+            }
+
+            output += "};\r\n\r\n";
+
+            output += "const ToggleFreqConfig_t CustomMeas_ToggleFreqTable[] =\r\n" +
+                      "{\r\n";
+
+            foreach(var entry in ToggleFrequencyLUT)
+            {
+                output += $"\t{{.eec = {entry.EEC}, .eem = {entry.EEM}}},\t// {ToggleFrequencyLUT.IndexOf(entry)}\t{entry.Value} Hz\r\n";
+            }
+
+            output += "};\r\n\r\n";
+
+            output += "const ApertureLengthConfig_t CustomMeas_ApertureLengthTable[] =\r\n" +
+                      "{\r\n";
+
+            foreach(var entry in ApertureLengthLUT)
+            {
+                output += $"\t{{.awm = {entry.AWM}, .awc = {entry.AWC}}},\t// {ApertureLengthLUT.IndexOf(entry)}\tCounts: {entry.Value}\r\n";
+            }
+
+            output += "};\r\n\r\n";
+
+            output += "const uint8_t CustomMeas_WFStartAddressTable[] =\r\n" +
+                      "{\r\n";
+
+            foreach(var entry in WaveformLUT)
+            {
+                // The first waveform entry is emitted commented out, so the C array holds Count-1
+                // addresses.
+                if(WaveformLUT.IndexOf(entry) == 0)
+                {
+                    output += $"\t//0x{entry.WFStart:X2},\t// {WaveformLUT.IndexOf(entry)}\tName: {entry.Name}\t(WFStart index 0 always starts at address 0x00, cannot be changed)\r\n";
+                }
+                else
+                {
+                    output += $"\t0x{entry.WFStart:X2},\t// {WaveformLUT.IndexOf(entry)}\tName: {entry.Name}\r\n";
+                }
+            }
+
+            output += "};\r\n\r\n";
+
+            // The other sizes come from sizeof in C, but the waveform count uses the full list
+            // count, which is one more than the emitted array elements.
+            output +=  "const size_t CustomMeas_GainCfgTableSize = sizeof(CustomMeas_GainCfgTable) / sizeof(CustomMeas_GainCfgTable[0]);\r\n"+
+                        "const size_t CustomMeas_GlobalOffsetTableSize = sizeof(CustomMeas_GlobalOffsetTable) / sizeof(CustomMeas_GlobalOffsetTable[0]);\r\n"+
+                        "const size_t CustomMeas_ChannelOffsetMultTableSize = sizeof(CustomMeas_ChannelOffsetMultTable) / sizeof(CustomMeas_ChannelOffsetMultTable[0]);\r\n" +
+                        "const size_t CustomMeas_ToggleFreqTableSize = sizeof(CustomMeas_ToggleFreqTable) / sizeof(CustomMeas_ToggleFreqTable[0]);\r\n" +
+                        "const size_t CustomMeas_ApertureLengthTableSize = sizeof(CustomMeas_ApertureLengthTable) / sizeof(CustomMeas_ApertureLengthTable[0]);\r\n" +
+                        "const size_t CustomMeas_MutualSelfCapModeTableSize = sizeof(CustomMeas_MutualSelfCapModeTable) / sizeof(CustomMeas_MutualSelfCapModeTable[0]);\r\n" +
+                        $"const size_t CustomMeas_NumWFStartAddressIndices = {WaveformLUT.Count};";
+
+            output += "\r\n";
+            output += "/**\r\n" +
+                      " * @}\r\n" +
+                      " */";
+            return output;
+        }
+    }
+}
