@@ -58,8 +58,8 @@ namespace Lanrilin.ExtAccess
 
             // Only bit 0 is checked. Any other bits in the byte are ignored.
             byteOrder = (0 == (data[0] & 0x01)) 
-                ? ByteOrder.Little_Endian 
-                : ByteOrder.Big_Endian;
+                ? ByteOrder.LittleEndian 
+                : ByteOrder.BigEndian;
 
             return true;
         }

@@ -68,7 +68,7 @@ namespace Lanrilin.ExtAccess
             byteIO.SendBytes(txCmdByteArray);
 
             // Blocks the calling thread for up to about ReadTimeoutMs polls of 1 ms each.
-            respPacket = AwaitResponse(((IMemAccess)this).ReadTimeoutMs, transactionID);
+            respPacket = AwaitResponse(ReadTimeoutMs, transactionID);
 
             // Advanced even on timeout, so a late reply to this request carries an old number and
             // is skipped. The byte wraps from 255 back to 0.
@@ -97,7 +97,7 @@ namespace Lanrilin.ExtAccess
 
             byteIO.SendBytes(txCmdByteArray);
 
-            respPacket = AwaitResponse(((IMemAccess)this).WriteTimeoutMs, transactionID);
+            respPacket = AwaitResponse(WriteTimeoutMs, transactionID);
 
             transactionID++;
 
@@ -145,7 +145,7 @@ namespace Lanrilin.ExtAccess
             {
                 // respPacket here is the class field, not a local, and is overwritten for every
                 // completed packet.
-                if (extAccessCmdInterface.ByteStreamToReponse(b, out respPacket) == DecoderRetVals.eCompleteCmdRespReceived)
+                if (extAccessCmdInterface.ByteStreamToReponse(b, out respPacket) == DecoderRetVals.PacketValid)
                 {
                     // Shares this lock with AwaitResponse so that enqueue and dequeue never
                     // overlap.

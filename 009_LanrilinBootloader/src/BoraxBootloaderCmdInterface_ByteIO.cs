@@ -70,7 +70,7 @@ namespace Lanrilin.Bootloader
             foreach (byte @byte in bytes)
             {
                 retVal = _bootloaderCmdInterface.ByteStreamToReponse(@byte, out respPacket);
-                if (retVal == CmdInterface.DecoderRetVals.PacketFound)
+                if (retVal == CmdInterface.DecoderRetVals.PacketValid)
                 {
                     lock (_bootloaderDataLock)
                     {

@@ -13,6 +13,11 @@ namespace Lanrilin.Interfaces
         /// <summary>
         /// Dual-image for redundancy.
         /// </summary>
-        Dual
+        Dual,
+
+        /// <summary>
+        /// The device's native layout.
+        /// </summary>
+        Native
     }
 }

@@ -26,6 +26,21 @@ namespace Lanrilin.Interfaces
         NotImplemented = -3,
 
         /// <summary>
+        /// No valid response was received from the device.
+        /// </summary>
+        FailToCommunicate = -4,
+
+        /// <summary>
+        /// The response was received but its data did not match what was expected.
+        /// </summary>
+        BadData = -8,
+
+        /// <summary>
+        /// Reading from the device failed.
+        /// </summary>
+        FailToRead = -9,
+
+        /// <summary>
         /// Requested command is not supported by the device.
         /// </summary>
         NotSupported = -2,

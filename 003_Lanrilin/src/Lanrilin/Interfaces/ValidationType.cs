@@ -13,6 +13,11 @@ namespace Lanrilin.Interfaces
         /// <summary>
         /// Validate the entire firmware image.
         /// </summary>
-        EntireImage = 0x01
+        EntireImage = 0x01,
+
+        /// <summary>
+        /// The device's normal validation.
+        /// </summary>
+        Normal = 0x02
     }
 }

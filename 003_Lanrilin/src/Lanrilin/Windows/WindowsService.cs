@@ -114,7 +114,7 @@ namespace Lanrilin.Windows
         /// <param name="message"></param>
         public void ShowOkMessageBox(string caption, string message, MessageBoxIcon icon)
         {
-            // Only Info and Error map to an image; any other value shows no icon.
+            // Only Info, Error and Warning map to an image; any other value shows no icon.
             MessageBoxImage winFormsIcon = MessageBoxImage.None;
 
             switch (icon)
@@ -125,6 +125,10 @@ namespace Lanrilin.Windows
 
                 case MessageBoxIcon.Error:
                     winFormsIcon = MessageBoxImage.Hand;
+                    break;
+
+                case MessageBoxIcon.Warning:
+                    winFormsIcon = MessageBoxImage.Warning;
                     break;
 
                 default:

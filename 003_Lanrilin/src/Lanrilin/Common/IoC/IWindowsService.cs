@@ -89,6 +89,11 @@ namespace Lanrilin.Common.IoC
         /// <summary>
         /// An error indicating icon will be included in the message box.
         /// </summary>
-        Error
+        Error,
+
+        /// <summary>
+        /// A warning icon will be included in the message box.
+        /// </summary>
+        Warning
     }
 }
