@@ -68,7 +68,7 @@ namespace Lanrilin.AnyMeas
 
 		/// <summary>
 		/// Implements a data record equality definitions predicated upon the data object type,
-		/// and serialized data hash generator.
+		/// and serialized data bytes.
 		/// </summary>
 		/// <param name="other">Data object with configurable type, content and description.</param>
 		/// <returns>True if, and only if, the serialized content of the records C# data type are 
@@ -81,12 +81,10 @@ namespace Lanrilin.AnyMeas
 			{
 				return false;
 			}
-			// Past the type check, equality rests only on the hash of the serialized bytes.
-			if (!this.GetHashCode().Equals(other.GetHashCode()))
-			{
-				return false;
-			}
-			return true;
+			// Past the type check, equality rests on the serialized bytes.
+			this.ToByteArray(out byte[] thisBytes);
+			((AnyMeasType)other).ToByteArray(out byte[] otherBytes);
+			return System.Linq.Enumerable.SequenceEqual(thisBytes, otherBytes);
 		}
 
 		/// <summary>

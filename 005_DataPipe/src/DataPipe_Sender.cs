@@ -54,7 +54,7 @@ public class DataPipe_Sender : IDisposable
         }
 
         int Port = SenderInfo.TargetPort;
-        int TTL = 5;
+        int TTL = SenderInfo.PacketTTL;
 
         SenderSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 

@@ -187,7 +187,7 @@ namespace Lanrilin.ExtAccess
 
             ByteArray = outputBytes.ToArray();
         }
-        public uint ExtAccessAddress { get => 0x20000008; }
+        public uint ExtAccessAddress { get => 0x20090008; }
     }
 
 

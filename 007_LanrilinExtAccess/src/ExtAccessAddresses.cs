@@ -247,12 +247,8 @@ namespace Lanrilin.ExtAccess
             public const uint Address = 0x20190000;
 
                 public static class RO_NonPersist {
-                    /// <summary>
-                    /// These values fall inside QuickMeasView's range, 0x2016xxxx, not
-                    /// ProjectSpecific's range, 0x2019xxxx.
-                    /// </summary>
-                    public const uint Address = 0x20160800;
-                    public const uint PostHeaderAddress = 0x20160808;
+                    public const uint Address = 0x20190800;
+                    public const uint PostHeaderAddress = 0x20190808;
                 }
 
                 public static class RW_NonPersist {

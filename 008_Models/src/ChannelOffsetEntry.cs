@@ -11,10 +11,9 @@ namespace Models
         public ChannelOffsetEntry() { }
         public ChannelOffsetEntry(sbyte value)
         {
-            // P stays 0 for zero and positive values. Math.Abs on sbyte throws OverflowException
-            // for -128.
+            // P stays 0 for zero and positive values.
             if (value < 0) P = 1;
-            TD = (byte) Math.Abs(value);
+            TD = (byte) Math.Abs((int)value);
             Value = value;
         }
 

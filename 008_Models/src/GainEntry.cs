@@ -14,9 +14,8 @@ namespace Models
             CC2_GR_DIV = div;
             CSx_SEL_G = csx_sel;
             SDM_RANGE = sdm_range;
-            // Integer division on bytes happens before the float conversion, so fractions are
-            // lost: 8/3/1/1 gives 2, not 2.67. Any zero divisor throws DivideByZeroException.
-            Value = mult / div / csx_sel / sdm_range;
+            // Any zero divisor gives infinity or NaN.
+            Value = (float)mult / div / csx_sel / sdm_range;
         }
 
         [XmlAttribute]

@@ -234,11 +234,11 @@ namespace Models
 
         /// <summary>
         /// Encodes the value as an 8-bit sign-magnitude number: bit 7 is the sign. For example, -5
-        /// gives 0x85. Math.Abs throws OverflowException for -128.
+        /// gives 0x85.
         /// </summary>
         private static byte SbyteToByte(sbyte value)
         {
-            var res = (byte)Math.Abs(value);
+            var res = (byte)Math.Abs((int)value);
             if (value < 0)
             {
                 res |= 1 << 7;

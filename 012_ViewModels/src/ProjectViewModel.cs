@@ -295,12 +295,12 @@ namespace ViewModels
         }
 
         /// <summary>
-        /// The strict less-than leaves one slot unused: with a limit of 8 and 5 measurements,
-        /// copying 2 is allowed and copying 3 is not.
+        /// The copies may fill every slot: with a limit of 8 and 5 measurements, copying 3 is
+        /// allowed and copying 4 is not.
         /// </summary>
         private bool CanCopyMeasInfoSelection(IList<object> selection)
         {
-            if (selection != null && selection.Count > 0 && this.MeasInfoViewModels.Count + selection.Count < this.SystemData.MaxNumMeas)
+            if (selection != null && selection.Count > 0 && this.MeasInfoViewModels.Count + selection.Count <= this.SystemData.MaxNumMeas)
                 return true;
 
             return false;

@@ -127,12 +127,12 @@ namespace Lanrilin.AnyMeas.Rushmore
                         }
                         else
                         {
-                            // Other electrodes print '-' ground, 'T' tristate, 'N' DriveN, 'P'
-                            // DriveP, matching the mode enumeration.
+                            // Other electrodes print '-' ground, 'T' tristate, 'P' DriveP, 'N'
+                            // DriveN, matching the mode enumeration.
                             if ((ESel1 & (1 << i)) == 0)
                                 sb.Append(((ESel0 & (1 << i)) == 0) ? "-" : "T");
                             else
-                                sb.Append(((ESel0 & (1 << i)) == 0) ? "N" : "P");
+                                sb.Append(((ESel0 & (1 << i)) == 0) ? "P" : "N");
                         }
                     }
 

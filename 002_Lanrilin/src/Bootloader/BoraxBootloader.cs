@@ -209,9 +209,7 @@ namespace Lanrilin.Bootloader
         {
             for (int i = 0; i < records.Count; i++)
             {
-                // The length given to the checksum is cut to 16 bits, so for a buffer of 70000
-                // bytes only 4464 bytes would be summed while the full length is sent.
-                RetVals ret = _bootloader.FormatRegion((byte)i, records[i].address, (uint)records[i].buf.Count, Checksums.Fletcher32.GenChecksum(records[i].buf.ToArray(),0,(uint)(ushort)records[i].buf.Count));
+                RetVals ret = _bootloader.FormatRegion((byte)i, records[i].address, (uint)records[i].buf.Count, Checksums.Fletcher32.GenChecksum(records[i].buf.ToArray(),0,(uint)records[i].buf.Count));
                 if (ret != RetVals.Success)
                 {
                     ReportStatus(string.Format("Failure: formatting region {0}\r\n", i), false);

@@ -14,10 +14,9 @@ namespace IxmeDor
         private int _record;
 
         /// <summary>
-        /// The public starting minimum is 99999 ticks; a run longer than that never lowers it, so
-        /// MinDuration reports the start value until a shorter run occurs.
+        /// The public starting minimum is the largest tick count, so the first run sets it.
         /// </summary>
-        public long _min = 99999;
+        public long _min = long.MaxValue;
         public long _max = 0;
 
         /////////////////////////////////////////////////

@@ -161,8 +161,8 @@ namespace __GLPositionDisplayOverlay
                                                 PositionInfoIn.NormalizedLineEndPosition.Z);       // position
 
                 // quad
-                bShowQuad = true;
-                bQuadPersists = true;
+                bShowQuad = PositionInfoIn.bShowQuad;
+                bQuadPersists = PositionInfoIn.bQuadPersists;
                 NormalizedQuadPositions = new Point3D [4];
                 QuadPositionColors = new Color [4];
                 for (int c = 0; c < 4; c++)
@@ -216,10 +216,9 @@ namespace __GLPositionDisplayOverlay
                 foreach (PositionInfo p in PositionList)
                 {
                     // When MaxPositions is positive, the oldest stored position across all lists
-                    // is dropped before each add. The check runs before the add and uses ">", so
-                    // the total can reach MaxPositions + 1; with MaxPositions 100, eviction starts
-                    // only once 101 are held. Zero or a negative value means no cap.
-                    if (GLPositionDisplayOverlayConfig1.MaxPositions > 0 && PositionOrderList.Count > GLPositionDisplayOverlayConfig1.MaxPositions)
+                    // is dropped before each add that would go past it, so the total stays at most
+                    // MaxPositions. Zero or a negative value means no cap.
+                    if (GLPositionDisplayOverlayConfig1.MaxPositions > 0 && PositionOrderList.Count >= GLPositionDisplayOverlayConfig1.MaxPositions)
                     {
                         // PositionOrderList records list ids in insertion order, so its first
                         // entry names the list whose first element is the oldest overall. Both
@@ -486,9 +485,6 @@ namespace __GLPositionDisplayOverlay
                         gl.BlendFunc (OpenGL.GL_SRC_ALPHA, OpenGL.GL_ONE_MINUS_SRC_ALPHA);
                         for (int i = 0; i < NumPositionLists; i++)
                         {
-                            // Begin is called once per list, but End is called only once after the
-                            // loop over all lists. With more than one list, Begin is reached again
-                            // before the previous End.
                             gl.Begin(OpenGL.GL_QUADS);
                             for (int j = 0; j < PositionInfoList[i].Count; j++)
                             {
@@ -571,8 +567,8 @@ namespace __GLPositionDisplayOverlay
                                     }
                                 }
                             }
+                            gl.End();
                         }
-                        gl.End();
                         gl.Disable (OpenGL.GL_BLEND);
                         gl.Disable (OpenGL.GL_LIGHTING);
                     }

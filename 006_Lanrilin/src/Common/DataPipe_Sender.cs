@@ -84,6 +84,7 @@ namespace Lanrilin.Common
 
             SenderIPEndPoint = new IPEndPoint(serverIpAddr, sendPort);          
 
+            SenderInfo = senderInfo;
             IsEnabled = true;
             this.disposed = false;
 

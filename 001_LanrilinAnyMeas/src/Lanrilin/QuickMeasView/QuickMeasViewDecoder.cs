@@ -160,7 +160,7 @@ namespace Lanrilin.QuickMeasView
                                     // The raw 16-bit value is reinterpreted as signed, so 0xFFFF
                                     // becomes -1.
                                     tempQMVPacket.Elements[xIdx, yIdx] = (Int16)(tempVal);
-                                    if (Math.Abs(tempQMVPacket.Elements[xIdx, yIdx]) > tempQMVPacket.ElementsAbsPeak)
+                                    if (Math.Abs((int)tempQMVPacket.Elements[xIdx, yIdx]) > tempQMVPacket.ElementsAbsPeak)
                                         tempQMVPacket.ElementsAbsPeak = Math.Abs((int)tempQMVPacket.Elements[xIdx, yIdx]);
                                     ByteIndex += 2;
                                 }

@@ -50,7 +50,7 @@ namespace Flagstone.Threads
             _threadCanRun = false;
 
             if (_workerThread != null)
-                _workerThread.Join(new TimeSpan(0, 0, _joinWaitmS / 1000 * 2));
+                _workerThread.Join(_joinWaitmS * 2);
         }
 
         /// <summary>

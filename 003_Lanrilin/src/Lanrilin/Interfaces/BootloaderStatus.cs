@@ -63,11 +63,10 @@ namespace Lanrilin.Interfaces
 			LastError = (ErrorCodes)(byteArray[3]);
 			Flags = (byteArray[4]);
 			ImageLayout = ((byteArray[4] & 0x01) == 0) ? ImageLayouts.Single : ImageLayouts.Dual;
-			// Bit values 0x06 in byte 4 decide None, but the One or Two choice reads byte 3, the
-			// error code byte.
+			// Bits 1-2 of the flags byte 4: zero is None, 1 is One, otherwise Two.
 			ActiveImage = ((byteArray[4] & 0x06) == 0) ?
 							ActiveImages.None :
-							((((byteArray[3] & 0x06) >> 1) == 0) ?
+							((((byteArray[4] & 0x06) >> 1) == 1) ?
 							ActiveImages.One :
 							ActiveImages.Two);
 			bBusy = ((byteArray[4] & 0x08) != 0);

@@ -73,10 +73,9 @@ namespace Lanrilin.Common.WPF.ViewModels
             {
                 var validPaths = projectPaths.Where(path => _fileIO.Exists(path));
                 RecentProjects = new ObservableCollection<ProjectFile>();
-                // Each path is inserted at the front, so the stored order is the reverse of the
-                // input. For example, A,B,C becomes C,B,A. With more than ten valid paths, only
-                // the last ten of the input are kept.
-                foreach (var path in validPaths)
+                // Each path is inserted at the front, so the input is walked from its end to keep
+                // its order. With more than ten valid paths, only the first ten are kept.
+                foreach (var path in validPaths.Reverse())
                 {
                     AddToRecentProjects(new ProjectFile { FullPath = path, FileName = _fileIO.GetFileName(path) });
                 }

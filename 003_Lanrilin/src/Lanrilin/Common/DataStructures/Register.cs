@@ -63,7 +63,7 @@ namespace Lanrilin.Common.DataStructures
 			}
 
 			// Calculate a sub-mask for the bits that will occupied by the adding bit-field
-			ulong subMask = (uint)((2 << (width - 1)) - 1);
+			ulong subMask = (2UL << (width - 1)) - 1;
 			subMask <<= offset;
 
 			// If attempting to occupy already occupied bits, throw an exception.

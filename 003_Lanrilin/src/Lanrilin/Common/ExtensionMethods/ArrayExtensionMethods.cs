@@ -107,14 +107,13 @@ namespace Lanrilin.Common.ExtensionMethods
 		/// <typeparam name="T">The type of object stored in the array.</typeparam>
 		/// <param name="source">The array to which we want to append an item.</param>
 		/// <param name="item">The item to append to the array.</param>
-		public static void Add<T>(this T[] source, T item)
+		public static void Add<T>(ref T[] source, T item)
 		{
 			if (source == null)
 			{
 				throw new NullReferenceException("source was null");
 			}
-			// Array.Resize swaps in a new array for the local parameter only, so the caller's
-			// array keeps its old length and never receives the item.
+			// Array.Resize swaps in a new array, handed back through the ref parameter.
 			Array.Resize(ref source, source.Length + 1);
 			source[source.Length - 1] = item;
 		}

@@ -178,6 +178,7 @@ namespace Lanrilin.App.Datalyzer.Views
             lock (this.GridDataLock)
             {
                 this.RenderScene();
+                this.bNewDataToShow = false;
             }
         }
 
