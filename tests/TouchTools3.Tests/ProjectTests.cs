@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Lanrilin.AnyMeas.MinozaCustomMeas;
 using Models;
+using ViewModels;
 using Xunit;
 
 namespace TouchTools3.Tests
@@ -61,13 +64,121 @@ namespace TouchTools3.Tests
             Assert.Equal(0, old.MeasInfoList[1].ElectrodeStates[5]);
         }
 
-        [Fact]
-        public void ShippedSystemDataLoads()
+        private static ProjectViewModel NewProject(out ProjectModel model, out CustomMeasSystemData data, Action onChange)
         {
-            var data = CustomMeasSystemData.GetSystemData();
+            data = CustomMeasSystemData.GetSystemData();
             Assert.NotNull(data);
-            Assert.True(data.MaxNumMeas > 1);
-            Assert.Contains(data.ElectrodeStatesLUT, e => e.IsSense && e.IsSupported);
+            model = new ProjectModel();
+            var vm = new ProjectViewModel(ref model, data);
+            vm.MeasConfigChanged += (s, e) => onChange();
+            return vm;
+        }
+
+        [Fact]
+        public void GlobalEditReachesTheModel()
+        {
+            int changes = 0;
+            var vm = NewProject(out var model, out var data, () => changes++);
+            vm.GlobalInfoViewModel.FrameMillis = 20;
+            vm.GlobalInfoViewModel.LowPowerMode = true;
+            Assert.Equal(20, model.GlobalInfo.FrameMillis);
+            Assert.True(model.GlobalInfo.LowPowerMode);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void GroupEditReachesItsRecord()
+        {
+            int changes = 0;
+            var vm = NewProject(out var model, out var data, () => changes++);
+            Assert.Equal(data.MaxNumGroups, model.GroupInfoList.Count);
+            Assert.Equal(1, vm.GroupInfoViewModels[1].Index);
+
+            vm.GroupInfoViewModels[1].SelectedMode = data.ModeLUT[2];
+            vm.GroupInfoViewModels[1].NegativeThreshold = -40;
+            Assert.Equal(CapMode.Self_R2V, model.GroupInfoList[1].Mode);
+            Assert.Equal(-40, model.GroupInfoList[1].NegativeThreshold);
+            Assert.Equal(CapMode.Mutual, model.GroupInfoList[0].Mode);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void MeasEditsReachTheRecord()
+        {
+            int changes = 0;
+            var vm = NewProject(out var model, out var data, () => changes++);
+            var meas = vm.MeasInfoViewModels[0];
+            meas.SelectedGain = data.GainLUT[2];
+            meas.SelectedOffset = data.GlobalOffsetLUT.First(o => o.Value == -1);
+            meas.CH3 = data.ChannelOffsetLUT.First(o => o.Value == -2);
+            meas.ADC5_Enable = true;
+            meas.GroupIndex = 3;
+            meas.SelectedWaveform = null;
+
+            var record = model.MeasInfoList[0];
+            Assert.Equal(2, record.GlobalGain);
+            Assert.Equal(-1, record.GlobalOffset);
+            Assert.Equal(-1, meas.SelectedOffset.Value);
+            Assert.Equal(-2, record.ChannelOffsets[3]);
+            Assert.Equal(1 << 5, record.ADCMask);
+            Assert.Equal(3, record.GroupIndex);
+            Assert.Equal(5, changes);
+        }
+
+        [Fact]
+        public void ElectrodeStateStepSetsStateAndAdc()
+        {
+            int changes = 0;
+            var vm = NewProject(out var model, out var data, () => changes++);
+            var meas = vm.MeasInfoViewModels[0];
+            object changedElectrode = null;
+            meas.ElectrodeStateChanged += (s, e) => changedElectrode = s;
+
+            // One wheel notch up, as MouseWheelNumericBox steps it.
+            var electrode = meas.ElectrodeStateViewModels[4];
+            int sense = data.ElectrodeStatesLUT.FindIndex(entry => entry.IsSense);
+            electrode.SelectedState = electrode.SupportedStates[electrode.SupportedStates.IndexOf(electrode.SelectedState) + 1];
+            Assert.Equal(sense, model.MeasInfoList[0].ElectrodeStates[4]);
+            Assert.Equal(true, meas.ADC4_Enable);
+            Assert.Equal(4, changedElectrode);
+            Assert.Equal(1, changes);
+
+            // A row set by index, as the multi-row edit does, leaves the sense state and its ADC.
+            meas.ElectrodeStateViewModels[4].SelectedStateIndex = sense + 1;
+            Assert.Equal(sense + 1, model.MeasInfoList[0].ElectrodeStates[4]);
+            Assert.Equal(0, model.MeasInfoList[0].ADCMask);
+
+            // A blank state (rows that differ) writes nothing.
+            meas.ElectrodeStateViewModels[4].SelectedState = null;
+            Assert.Equal(sense + 1, model.MeasInfoList[0].ElectrodeStates[4]);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void CopyDeleteAndAddKeepTheirLimits()
+        {
+            int changes = 0;
+            var vm = NewProject(out var model, out var data, () => changes++);
+            vm.MeasInfoViewModels[0].GroupIndex = 2;
+
+            vm.CopyMeasCommand.Execute(new List<object> { vm.MeasInfoViewModels[0] });
+            Assert.Equal(2, model.MeasInfoList.Count);
+            Assert.Equal(1, vm.SelectedMeasInfoIndex);
+            Assert.Equal(2, model.MeasInfoList[1].GroupIndex);
+            vm.MeasInfoViewModels[1].CH0 = data.ChannelOffsetLUT.First(o => o.Value == 3);
+            Assert.Equal(0, model.MeasInfoList[0].ChannelOffsets[0]);
+
+            Assert.False(vm.DeleteMeasInfoCommand.CanExecute(vm.MeasInfoViewModels.Cast<object>().ToList()));
+            var selection = new List<object> { vm.MeasInfoViewModels[0] };
+            Assert.True(vm.DeleteMeasInfoCommand.CanExecute(selection));
+            vm.DeleteMeasInfoCommand.Execute(selection);
+            Assert.Equal(3, model.MeasInfoList.Single().ChannelOffsets[0]);
+
+            while (vm.AddMeasCommand.CanExecute(null))
+                vm.AddMeasCommand.Execute(null);
+            Assert.Equal(data.MaxNumMeas, model.MeasInfoList.Count);
+            Assert.Equal(data.MaxNumMeas, vm.MeasInfoViewModels.Count);
+            Assert.Equal(4 + data.MaxNumMeas - 1, changes);
         }
     }
 }

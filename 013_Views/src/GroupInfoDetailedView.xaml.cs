@@ -1,0 +1,13 @@
+namespace Views
+{
+    /// <summary>
+    /// Interaction logic for GroupInfoDetailedView.xaml
+    /// </summary>
+    public partial class GroupInfoDetailedView : System.Windows.Controls.UserControl
+    {
+        public GroupInfoDetailedView()
+        {
+            InitializeComponent();
+        }
+    }
+}
