@@ -272,6 +272,7 @@ namespace Lanrilin.Common.WPF.ViewModels
                             // Project is set before ProjectFile and UpdateFromModel. This lets
                             // later code see the loaded model together with its path.
                             Project = _serializer.Deserialize<FileType>(xml);
+                            projectFile.IsReadOnly = new FileInfo(projectFile.FullPath).IsReadOnly;
                             ProjectFile = projectFile;
                             UpdateFromModel(Project);
                         }
