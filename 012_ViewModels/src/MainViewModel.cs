@@ -1,0 +1,68 @@
+using Lanrilin.Common.IoC;
+using Lanrilin.Common.WPF.ViewModels;
+using Lanrilin.MVVM;
+using Models;
+
+namespace ViewModels
+{
+    /// <summary>
+    /// The main screen: the project file commands, the project's settings, the device screen and
+    /// the C source export.
+    /// </summary>
+    public class MainViewModel : FileAccessViewModel<ProjectModel>
+    {
+        private readonly CustomMeasSystemData _systemData;
+        private ProjectViewModel _projectVM;
+        private RelayCommand _exportProjectCSourceCommand;
+        private RelayCommand _exportSystemDataCSourceCommand;
+
+        public MainViewModel(CustomMeasSystemData systemData, IFileIO fileIO, IWindowsService windowsService)
+            : this(systemData, fileIO, windowsService, new DotNetSerialConnectionFactory())
+        {
+        }
+
+        public MainViewModel(CustomMeasSystemData systemData, IFileIO fileIO, IWindowsService windowsService, ISerialConnectionFactory connectionFactory)
+            : base(fileIO, windowsService)
+        {
+            _systemData = systemData;
+            DeviceInteractionVM = new DeviceInteractionViewModel(connectionFactory, fileIO);
+        }
+
+        public DeviceInteractionViewModel DeviceInteractionVM { get; }
+
+        public ProjectViewModel ProjectVM
+        {
+            get { return _projectVM; }
+            private set { _projectVM = value; OnPropertyChanged("ProjectVM"); }
+        }
+
+        protected override string FileExtension { get { return ".xml"; } }
+        protected override string FileExtensionFilter { get { return "Project files (*.xml)|*.xml"; } }
+
+        protected override void UpdateFromModel(ProjectModel project)
+        {
+            ProjectVM = new ProjectViewModel(ref project, _systemData);
+            ProjectVM.MeasConfigChanged += DeviceInteractionVM.OnMeasConfigChanged;
+            DeviceInteractionVM.Project = project;
+        }
+
+        public RelayCommand ExportProjectCSourceCommand
+        {
+            get { return _exportProjectCSourceCommand ?? (_exportProjectCSourceCommand = new RelayCommand(param => ExportCSource(Project.ToCSourceString(_systemData)), predicate => Project != null)); }
+        }
+
+        public RelayCommand ExportSystemDataCSourceCommand
+        {
+            get { return _exportSystemDataCSourceCommand ?? (_exportSystemDataCSourceCommand = new RelayCommand(param => ExportCSource(_systemData.ToCustomMeasSourceCode()), predicate => true)); }
+        }
+
+        private void ExportCSource(string source)
+        {
+            string fileName = _fileIO.SaveFileDialog(_fileSearchPath, "C source files (*.c)|*.c", ".c");
+            if (fileName != null && fileName != string.Empty)
+            {
+                _fileIO.SaveString(fileName, source);
+            }
+        }
+    }
+}
