@@ -10,6 +10,7 @@ using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using Lanrilin.Common.Interfaces;
+using __DataPipe;
 
 namespace Lanrilin.Common
 {

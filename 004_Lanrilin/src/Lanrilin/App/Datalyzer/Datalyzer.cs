@@ -8,6 +8,7 @@ using System.Drawing.Imaging;
 
 
 using PelreNix;
+using Lanrilin.QuickMeasView;
 
 using __GLPositionDisplayOverlay;
 using __GLNumberDraw;
@@ -25,6 +26,23 @@ namespace Lanrilin.App.Datalyzer
         public Datalyzer()
         {
             datalyzerConfig = new DatalyzerConfig();
+        }
+
+        /// <summary>
+        /// Raised with each grid of values to show; the open viewer window draws it.
+        /// </summary>
+        public event Action<double?[,]> GridValuesChanged = delegate { };
+
+        /// <summary>
+        /// Shows a live QuickMeasView frame: its elements become the grid, X by Y.
+        /// </summary>
+        public void UpdateGridValues(QuickMeasViewPacket Packet)
+        {
+            double?[,] GridValues = new double?[Packet.NumXElements, Packet.NumYElements];
+            for (int x = 0; x < Packet.NumXElements; x++)
+                for (int y = 0; y < Packet.NumYElements; y++)
+                    GridValues[x, y] = Packet.Elements[x, y];
+            GridValuesChanged(GridValues);
         }
 
         /// <summary>

@@ -2421,6 +2421,7 @@ namespace Lanrilin.App.Datalyzer.Views
             if (_viewModel != null)
             {
                 _viewModel.GridValuesChanged -= this.UpdateGridData;
+                _viewModel.ConfigChanged -= this.RefreshView;
 
             }
             _viewModel = null;
@@ -2435,6 +2436,7 @@ namespace Lanrilin.App.Datalyzer.Views
                 this.currentDatalyzerConfig = _viewModel.datalyzer.datalyzerConfig;
 
                 _viewModel.GridValuesChanged += this.UpdateGridData;
+                _viewModel.ConfigChanged += this.RefreshView;
 
             }
             var os = this.openGLControl.OpenGL;
