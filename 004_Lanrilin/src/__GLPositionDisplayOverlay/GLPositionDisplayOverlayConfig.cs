@@ -85,7 +85,7 @@ namespace __GLPositionDisplayOverlay
             bShowReferencePlane = false;
             bShowReferencePlaneTexture = false;
             bShowReferencePlaneBorder = true;
-            ReferencePlaneTexturePath = ".\\ReferencePlane.bmp";
+            ReferencePlaneTexturePath = null;
             ReferencePlaneColorARGB = System.Drawing.Color.White.ToArgb();
             ReferencePlaneZOffset = 0.0;
             bFlipXAxis = false;
