@@ -79,8 +79,8 @@ namespace SharpGL
         }
         public byte IsTexture(uint texture) { return (byte)(textures.Contains(texture) ? 1 : 0); }
 
-        public void Begin(uint mode) { }
-        public void End() { }
+        public virtual void Begin(uint mode) { }
+        public virtual void End() { }
         public virtual void Vertex(double x, double y, double z) { }
         public void Vertex(double x, double y) { Vertex(x, y, 0); }
         public void Color(double red, double green, double blue) { }
