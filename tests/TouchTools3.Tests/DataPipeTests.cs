@@ -60,6 +60,15 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
+        public void EnabledSenderKeepsItsSettings()
+        {
+            var sender = new Lanrilin.Common.DataPipe_Sender("live");
+            Assert.True(sender.Enable(new DataPipe_SenderInfo { MessageType = DataPipe_MessageType.Unicast, TargetIPAddress = "127.0.0.1", TargetPort = 47813 }));
+            sender.Disable();
+            Assert.Equal(47813, sender.SenderInfo.TargetPort);
+        }
+
+        [Fact]
         public void GridPipePacketSentArrivesAsSent()
         {
             DataPipePacket received = default(DataPipePacket);
@@ -105,6 +114,11 @@ namespace TouchTools3.Tests
             var overlay = new GLPositionDisplayOverlay(2, gl, config);
             // List 2 does not exist; then five positions in list 0, newest last.
             var positions = new[] { 0.9, 0.1, 0.2, 0.3, 0.4, 0.5 }.Select((x, i) => new GLPositionDisplayOverlay.PositionInfo { PositionID = i == 0 ? 2 : 0, NormalizedPosition = new Point3D(x, 0, 0) }).ToList();
+            // The newest position hides its quad; the sender's flag must survive the stored copy.
+            config.bShowQuads = true;
+            positions[5].bShowQuad = false;
+            positions[5].NormalizedQuadPositions[0] = new Point3D(0.7, 0, 0);
+            positions[4].NormalizedQuadPositions[0] = new Point3D(0.6, 0, 0);
 
             overlay.AddPositions(positions);
             overlay.Render(1, 1, 1);
@@ -113,7 +127,10 @@ namespace TouchTools3.Tests
             Assert.Contains(0.5, gl.X);
             Assert.DoesNotContain(0.1, gl.X);
             Assert.DoesNotContain(0.2, gl.X);
+            Assert.DoesNotContain(0.3, gl.X);
             Assert.DoesNotContain(0.9, gl.X);
+            Assert.Contains(0.6, gl.X);
+            Assert.DoesNotContain(0.7, gl.X);
         }
     }
 }

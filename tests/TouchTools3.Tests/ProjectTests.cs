@@ -174,6 +174,12 @@ namespace TouchTools3.Tests
             vm.DeleteMeasInfoCommand.Execute(selection);
             Assert.Equal(3, model.MeasInfoList.Single().ChannelOffsets[0]);
 
+            // Copies may fill the last free slot, and no more.
+            while (vm.MeasInfoViewModels.Count < data.MaxNumMeas - 1)
+                vm.AddMeasCommand.Execute(null);
+            Assert.True(vm.CopyMeasCommand.CanExecute(new List<object> { vm.MeasInfoViewModels[0] }));
+            Assert.False(vm.CopyMeasCommand.CanExecute(vm.MeasInfoViewModels.Take(2).Cast<object>().ToList()));
+
             while (vm.AddMeasCommand.CanExecute(null))
                 vm.AddMeasCommand.Execute(null);
             Assert.Equal(data.MaxNumMeas, model.MeasInfoList.Count);

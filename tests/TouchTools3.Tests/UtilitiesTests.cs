@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using Flagstone.Events;
 using Flagstone.Math;
@@ -7,6 +8,7 @@ using IxmeDor;
 using Lanrilin.Checksums;
 using Lanrilin.Common.DataStructures;
 using Lanrilin.Common.ExtensionMethods;
+using PelreNix;
 using Xunit;
 
 namespace TouchTools3.Tests
@@ -84,6 +86,21 @@ namespace TouchTools3.Tests
             // Fletcher-16 of 01 02: first sum 3, second sum 1 + 3.
             Assert.Equal(0x0403, Fletcher16.GenChecksum(data, 0, 2));
             Assert.NotEqual(Fletcher32.GenChecksum(new byte[] { 1, 2, 3, 4 }, 0, 4), Fletcher32.GenChecksum(new byte[] { 1, 2, 3, 5 }, 0, 4));
+        }
+
+        public class Settings
+        {
+            public int Value;
+        }
+
+        [Fact]
+        public void XmlConfigFileRoundTrip()
+        {
+            string path = Path.GetTempFileName();
+            Assert.True(XMLConfigFile.Save(path, new Settings { Value = 42 }));
+            Assert.True(XMLConfigFile.Load(path, out Settings loaded));
+            File.Delete(path);
+            Assert.Equal(42, loaded.Value);
         }
     }
 }
