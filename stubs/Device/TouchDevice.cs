@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Lanrilin.AnyMeas;
+using Lanrilin.AnyMeas.MinozaCustomMeas;
 using Lanrilin.Bootloader;
 using Lanrilin.Checksums;
 using Lanrilin.Common;
@@ -231,8 +232,8 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// One QuickMeasView packet per enabled measurement record (Control byte bit 7): type ID
-        /// the measurement index, one value per ADC channel along X.
+        /// One QuickMeasView packet per enabled measurement record: type ID the measurement
+        /// index, one value per ADC channel along X.
         /// </summary>
         private void StreamFrame()
         {
@@ -241,12 +242,13 @@ namespace DeviceStandIn
                 if (_streamTimer == null)
                     return;
                 _frameCount++;
-                int measType = (int)AnyMeasArrayTypes.MinozaCustomMeas_MeasInfo;
-                foreach (var meas in _arrays.Where(a => (a.Key >> 16) == measType && a.Value.Length > 0 && (a.Value[0] & 0x80) != 0).OrderBy(a => a.Key))
+                foreach (var array in _arrays.Where(a => (a.Key >> 16) == (int)AnyMeasArrayTypes.MinozaCustomMeas_MeasInfo).OrderBy(a => a.Key))
                 {
-                    ushort index = (ushort)meas.Key;
-                    short[] values = Enumerable.Range(0, ChannelsPerMeas).Select(channel => (short)(1000 * (meas.Value[0] & 0x7F) + 10 * channel + _frameCount % 10)).ToArray();
-                    _outbox.Add(QuickMeasViewFrame(index, values));
+                    var meas = new AnyMeasInfo_MinozaCustomMeas();
+                    if (!meas.FromByteArray(array.Value) || !meas.Enable)
+                        continue;
+                    short[] values = Enumerable.Range(0, ChannelsPerMeas).Select(channel => (short)(1000 * meas.GroupIndex + 10 * channel + _frameCount % 10)).ToArray();
+                    _outbox.Add(QuickMeasViewFrame((ushort)array.Key, values));
                 }
             }
         }

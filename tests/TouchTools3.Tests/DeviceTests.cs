@@ -14,6 +14,7 @@ using Lanrilin.AnyMeas.Sirius;
 using Lanrilin.Bootloader;
 using Lanrilin.Checksums;
 using Lanrilin.Common;
+using Lanrilin.Common.ViewModels;
 using Lanrilin.ExtAccess;
 using Lanrilin.Interfaces;
 using Xunit;
@@ -25,17 +26,6 @@ namespace TouchTools3.Tests
     /// </summary>
     public class DeviceTests
     {
-        /// <summary>
-        /// A MinozaCustomMeas measurement record as raw bytes: byte 0 is Control (bit 7 enable).
-        /// </summary>
-        private class MeasRecord : AnyMeasType
-        {
-            public byte[] Bytes;
-            public override AnyMeasArrayTypes ArrayType { get { return AnyMeasArrayTypes.MinozaCustomMeas_MeasInfo; } }
-            public override void ToByteArray(out byte[] ByteArray) { ByteArray = Bytes; }
-            public override bool FromByteArray(byte[] ByteArray) { Bytes = ByteArray; return true; }
-        }
-
         private static IByteIO Connect(DeviceConnectionFactory factory)
         {
             return factory.Connect(factory.GetAvailableConnections().Single(), 115200);
@@ -80,16 +70,24 @@ namespace TouchTools3.Tests
         [Fact]
         public void StartedDeviceStreamsEnabledMeasurementsInTheChannelRangeUntilStopped()
         {
-            var anyMeas = new AnyMeasInterface_ByteIO(Connect(new DeviceConnectionFactory()));
+            // One link, as the program opens it, carries ExtAccess and AnyMeas.
+            var connection = new ConnectionViewModel(new DeviceConnectionFactory());
+            connection.ConnectCommand.Execute(null);
+            var sysInfo = new SysInfoROConfig();
+            Assert.True(new ExtAccessInterface(new ExtAccessByteIO(connection.Connection), ByteOrder.LittleEndian, 1).ReadConfig(sysInfo));
+            Assert.Equal(0x0100, sysInfo.VersionId);
+
+            var anyMeas = new AnyMeasInterface_ByteIO(connection.Connection);
             var packets = new List<AnyMeasStreamData_QMVData>();
             anyMeas.OnStreamData += data => { lock (packets) packets.Add((AnyMeasStreamData_QMVData)data); };
             anyMeas.StreamDataChannelRangeMinimum = 1;
             anyMeas.StreamDataChannelRangeMaximum = 5;
 
             Assert.True(anyMeas.WriteAnyMeasArray(0, new AnyMeasGlobalInfo_MinozaCustomMeas { FrameMillis = 2 }));
-            Assert.True(anyMeas.WriteAnyMeasArray(0, new MeasRecord { Bytes = new byte[] { 0x80, 1 } }));
-            Assert.True(anyMeas.WriteAnyMeasArray(1, new MeasRecord { Bytes = new byte[] { 0x00, 1 } }));
-            Assert.True(anyMeas.WriteAnyMeasArray(2, new MeasRecord { Bytes = new byte[] { 0x81, 1 } }));
+            Assert.True(anyMeas.WriteAnyMeasArray(1, new AnyMeasGroupInfo_MinozaCustomMeas { Mode = CapMode.Self_V2V }));
+            Assert.True(anyMeas.WriteAnyMeasArray(0, new AnyMeasInfo_MinozaCustomMeas()));
+            Assert.True(anyMeas.WriteAnyMeasArray(1, new AnyMeasInfo_MinozaCustomMeas { Enable = false }));
+            Assert.True(anyMeas.WriteAnyMeasArray(2, new AnyMeasInfo_MinozaCustomMeas { GroupIndex = 1 }));
             Assert.True(anyMeas.StartAnyMeas());
             WaitFor(() => { lock (packets) return packets.Count >= 3; });
             Assert.True(anyMeas.StopAnyMeas());
@@ -107,7 +105,7 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
-        public void ExtAccessReadsSysInfoAndWritesConfigBlocks()
+        public void ExtAccessReadsEndiannessAndWritesConfigBlocks()
         {
             var memAccess = new ExtAccessByteIO(Connect(new DeviceConnectionFactory()));
             ByteOrder byteOrder = ByteOrder.BigEndian;
@@ -115,11 +113,6 @@ namespace TouchTools3.Tests
             Assert.Equal(ByteOrder.LittleEndian, byteOrder);
 
             var extAccess = new ExtAccessInterface(memAccess, byteOrder, 3);
-            var sysInfo = new SysInfoROConfig();
-            Assert.True(extAccess.ReadConfig(sysInfo));
-            Assert.Equal(0x0100, sysInfo.VersionId);
-            Assert.Equal(0, sysInfo.IsBigEndian);
-
             Assert.True(extAccess.WriteConfig(new XYFTrackRWPersistConfig { DetectFingerSeed = 0x1234, PalmMaskX4 = 0xBEEF, CWMUseLimit = 7 }));
             var track = new XYFTrackRWPersistConfig();
             Assert.True(extAccess.ReadConfig(track));
@@ -195,7 +188,7 @@ namespace TouchTools3.Tests
                 new AnyMeasInfo_Comet(), new AnyMeasElectrodeConfig_Comet(), new AnyMeasADCConfig_Comet(),
                 new AnyMeasADCOffset_Minoza(), new AnyMeasFilterAndWFConfig_Minoza(), new AnyMeasFilterData_Minoza(), new AnyMeasMisc_Minoza(), new AnyMeasWaveformData_Minoza(),
                 new AnyMeasInfo_Sirius(), new AnyMeasControlSettings_Sirius(), new AnyMeasElectrodeConfig_Sirius(),
-                new AnyMeasGlobalInfo_MinozaCustomMeas(), new AnyMeasGroupInfo_MinozaCustomMeas(),
+                new AnyMeasGlobalInfo_MinozaCustomMeas(), new AnyMeasGroupInfo_MinozaCustomMeas(), new AnyMeasInfo_MinozaCustomMeas(),
             };
             foreach (AnyMeasType record in records)
             {

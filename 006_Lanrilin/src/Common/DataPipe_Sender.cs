@@ -10,6 +10,7 @@ using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using Lanrilin.Common.Interfaces;
+using __DataPipe;
 
 namespace Lanrilin.Common
 {
@@ -84,6 +85,7 @@ namespace Lanrilin.Common
 
             SenderIPEndPoint = new IPEndPoint(serverIpAddr, sendPort);          
 
+            SenderInfo = senderInfo;
             IsEnabled = true;
             this.disposed = false;
 
