@@ -4,6 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Lanrilin.AnyMeas;
+using Lanrilin.App.DataPipe.ViewModels;
+using Lanrilin.App.Datalyzer;
 using Lanrilin.Common.IoC;
 using Lanrilin.Common.ViewModels;
 using Lanrilin.MVVM;
@@ -23,6 +25,8 @@ namespace ViewModels
         private const int ValuesPerMeas = 16;
 
         private readonly IFileIO _fileIO;
+        private readonly IWindowsService _windowsService;
+        private DataPipeWindowViewModel _dataPipeVM;
         private AnyMeasInterface _anyMeas;
         private ProjectModel _project;
         /// <summary>
@@ -35,10 +39,12 @@ namespace ViewModels
         private readonly FPSMonitor _fpsMonitor = new FPSMonitor();
         private RelayCommand _startCommand;
         private RelayCommand _stopCommand;
+        private RelayCommand _dataPipeCommand;
 
-        public DeviceInteractionViewModel(ISerialConnectionFactory connectionFactory, IFileIO fileIO)
+        public DeviceInteractionViewModel(ISerialConnectionFactory connectionFactory, IFileIO fileIO, IWindowsService windowsService)
         {
             _fileIO = fileIO;
+            _windowsService = windowsService;
             ConnectionVM = new ConnectionViewModel(connectionFactory);
             ConnectionVM.PropertyChanged += (sender, e) => { if (e.PropertyName == "Connection") OnConnectionChanged(); };
         }
@@ -46,6 +52,11 @@ namespace ViewModels
         public ConnectionViewModel ConnectionVM { get; }
 
         public DataLogConfig DataLogConfigVM { get; } = new DataLogConfig();
+
+        /// <summary>
+        /// The 3D viewer; every live packet is shown in it while its window is open.
+        /// </summary>
+        public Datalyzer Datalyzer { get; } = new Datalyzer();
 
         /// <summary>
         /// The live data views shown on the screen; each gets every streamed data point.
@@ -84,6 +95,15 @@ namespace ViewModels
         }
 
         /// <summary>
+        /// Opens the DataPipe window, which shares the live packets over UDP and shows the packets
+        /// it receives.
+        /// </summary>
+        public ICommand DataPipeCommand
+        {
+            get { return _dataPipeCommand ?? (_dataPipeCommand = new RelayCommand(param => DataPipe_CreateWindow(), predicate => true)); }
+        }
+
+        /// <summary>
         /// Writes a settings change at once while measuring; otherwise it is written on the next start.
         /// </summary>
         public void OnMeasConfigChanged(object sender, EventArgs e)
@@ -97,6 +117,24 @@ namespace ViewModels
 
         public void DataPipe_DestroyWindow()
         {
+            if (_dataPipeVM == null) return;
+            _dataPipeVM.Disable();
+            _windowsService.CloseWindow(_dataPipeVM);
+            _dataPipeVM = null;
+        }
+
+        /// <summary>
+        /// The pipes live on while the window is closed by hand, so reopening shows them again.
+        /// </summary>
+        private void DataPipe_CreateWindow()
+        {
+            if (_dataPipeVM == null)
+            {
+                _dataPipeVM = new DataPipeWindowViewModel();
+                _dataPipeVM.QuickMeasViewPacketReceived += packet => ShowPacket(packet);
+            }
+            _windowsService.CloseWindow(_dataPipeVM);
+            _windowsService.ShowWindow(_dataPipeVM, "DataPipe");
         }
 
         private void OnConnectionChanged()
@@ -172,14 +210,30 @@ namespace ViewModels
         }
 
         /// <summary>
-        /// Runs on the link's receive thread. Each packet carries one measurement's values, one per
-        /// ADC channel; the packet's type ID is the measurement index.
+        /// Runs on the link's receive thread: shows the packet, shares it over the DataPipe and
+        /// writes it to the data log.
         /// </summary>
         private void OnStreamData(AnyMeasStreamData streamData)
         {
             QuickMeasViewPacket packet = ((AnyMeasStreamData_QMVData)streamData).QMVPacket;
             _fpsMonitor.FramePulse();
+            var newPoints = ShowPacket(packet);
+            _dataPipeVM?.Send(packet);
 
+            if (LogMeasRemaining > 0)
+            {
+                _fileIO.AppendString(DataLogConfigVM.Filename, (DataLogConfigVM.LogTimestamp ? DateTime.Now.ToString("HH:mm:ss.fff") + "," : "")
+                    + packet.PacketTypeID + "," + string.Join(",", newPoints.Select(point => point.Value)) + Environment.NewLine);
+                LogMeasRemaining--;
+            }
+        }
+
+        /// <summary>
+        /// Each packet carries one measurement's values, one per ADC channel; the packet's type ID
+        /// is the measurement index. Returns the packet's data points.
+        /// </summary>
+        private List<DataPoint> ShowPacket(QuickMeasViewPacket packet)
+        {
             var newPoints = new List<DataPoint>();
             for (int x = 0; x < packet.NumXElements; x++)
             {
@@ -191,13 +245,8 @@ namespace ViewModels
             {
                 handler.UpdateDataPoints(_dataPoints);
             }
-
-            if (LogMeasRemaining > 0)
-            {
-                _fileIO.AppendString(DataLogConfigVM.Filename, (DataLogConfigVM.LogTimestamp ? DateTime.Now.ToString("HH:mm:ss.fff") + "," : "")
-                    + packet.PacketTypeID + "," + string.Join(",", newPoints.Select(point => point.Value)) + Environment.NewLine);
-                LogMeasRemaining--;
-            }
+            Datalyzer.UpdateGridValues(packet);
+            return newPoints;
         }
     }
 }

@@ -15,6 +15,7 @@ namespace ViewModels
         private ProjectViewModel _projectVM;
         private RelayCommand _exportProjectCSourceCommand;
         private RelayCommand _exportSystemDataCSourceCommand;
+        private RelayCommand _openDatalyzerCommand;
 
         public MainViewModel(CustomMeasSystemData systemData, IFileIO fileIO, IWindowsService windowsService)
             : this(systemData, fileIO, windowsService, new DotNetSerialConnectionFactory())
@@ -25,7 +26,7 @@ namespace ViewModels
             : base(fileIO, windowsService)
         {
             _systemData = systemData;
-            DeviceInteractionVM = new DeviceInteractionViewModel(connectionFactory, fileIO);
+            DeviceInteractionVM = new DeviceInteractionViewModel(connectionFactory, fileIO, windowsService);
         }
 
         public DeviceInteractionViewModel DeviceInteractionVM { get; }
@@ -54,6 +55,14 @@ namespace ViewModels
         public RelayCommand ExportSystemDataCSourceCommand
         {
             get { return _exportSystemDataCSourceCommand ?? (_exportSystemDataCSourceCommand = new RelayCommand(param => ExportCSource(_systemData.ToCustomMeasSourceCode()), predicate => true)); }
+        }
+
+        /// <summary>
+        /// Opens the 3D viewer of the live data; blocks until its window closes.
+        /// </summary>
+        public RelayCommand OpenDatalyzerCommand
+        {
+            get { return _openDatalyzerCommand ?? (_openDatalyzerCommand = new RelayCommand(param => DeviceInteractionVM.Datalyzer.CreateDatalyzerwindow(), predicate => true)); }
         }
 
         private void ExportCSource(string source)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using DeviceStandIn;
+using Lanrilin.App.DataPipe.ViewModels;
 using Lanrilin.AnyMeas.MinozaCustomMeas;
 using Models;
 using ViewModels;
@@ -13,11 +14,13 @@ namespace TouchTools3.Tests
 {
     public class DeviceInteractionTests : IDisposable
     {
-        private readonly DeviceInteractionViewModel _vm = new DeviceInteractionViewModel(new DeviceConnectionFactory(), new TestFileIO());
+        private readonly TestWindows _windows = new TestWindows();
+        private readonly DeviceInteractionViewModel _vm;
         private readonly string _logFile = Path.GetTempFileName();
 
         public DeviceInteractionTests()
         {
+            _vm = new DeviceInteractionViewModel(new DeviceConnectionFactory(), new TestFileIO(), _windows);
             var project = new ProjectModel { GlobalInfo = new AnyMeasGlobalInfo_MinozaCustomMeas() };
             project.MeasInfoList.Add(new AnyMeasInfo_MinozaCustomMeas { GroupIndex = 1, ADCMask = 0xFFFF });
             project.MeasInfoList.Add(new AnyMeasInfo_MinozaCustomMeas { GroupIndex = 2, Enable = false });
@@ -87,6 +90,28 @@ namespace TouchTools3.Tests
             var last = Shown(0, 15);
             Thread.Sleep(100);
             Assert.Same(last, Shown(0, 15));
+        }
+
+        [Fact]
+        public void LivePacketsGoOutOverTheDataPipeWindow()
+        {
+            _vm.DataPipeCommand.Execute(null);
+            var pipe = (DataPipeWindowViewModel)_windows.Windows.Single();
+            pipe.SenderVM.MessageType = pipe.ReceiverVM.MessageType = __DataPipe.DataPipe_MessageType.Unicast;
+            pipe.SenderVM.TargetIPAddress = pipe.ReceiverVM.TargetIPAddress = "127.0.0.1";
+            pipe.SenderVM.TargetPort = pipe.ReceiverVM.TargetPort = 47814;
+            pipe.ReceiverVM.EnableCommand.Execute(null);
+            pipe.SenderVM.EnableCommand.Execute(null);
+            int received = 0;
+            pipe.QuickMeasViewPacketReceived += packet => Interlocked.Increment(ref received);
+
+            _vm.ConnectionVM.ConnectCommand.Execute(null);
+            _vm.StartCommand.Execute(null);
+            WaitFor(() => received > 0);
+
+            _vm.DataPipe_DestroyWindow();
+            Assert.Empty(_windows.Windows);
+            Assert.False(pipe.SenderVM.IsEnabled);
         }
 
         [Fact]

@@ -48,9 +48,10 @@ namespace TouchTools3.Tests
             Press((UnsavedChangesViewModel)viewModel).Execute(null);
             return null;
         }
-        public void ShowWindow(object viewModel, string title) { }
+        public List<object> Windows = new List<object>();
+        public void ShowWindow(object viewModel, string title) { Windows.Add(viewModel); }
         public bool? ShowDialog(object viewModel, string title) { return ShowDialog(viewModel, title, false); }
-        public void CloseWindow(object viewModel) { }
+        public void CloseWindow(object viewModel) { Windows.Remove(viewModel); }
         public bool ShowOkCancelMessageBox(string caption, string message) { return true; }
         public bool ShowYesNoMessageBox(string caption, string message) { return true; }
         public void ShowOkMessageBox(string caption, string message, MessageBoxIcon icon) { Messages.Add(message); }
