@@ -60,7 +60,7 @@ namespace TouchTools3.Tests
             Assert.Null(DecodeAll(decoder, bad));
         }
 
-        private static string HexLine(int address, int type, byte[] data)
+        internal static string HexLine(int address, int type, byte[] data)
         {
             var bytes = new List<byte> { (byte)data.Length, (byte)(address >> 8), (byte)address, (byte)type };
             bytes.AddRange(data);
