@@ -1,4 +1,5 @@
 using Lanrilin.Common.IoC;
+using Lanrilin.Common.ViewModels;
 using Lanrilin.Common.WPF.ViewModels;
 using Lanrilin.MVVM;
 using Models;
@@ -12,10 +13,13 @@ namespace ViewModels
     public class MainViewModel : FileAccessViewModel<ProjectModel>
     {
         private readonly CustomMeasSystemData _systemData;
+        private readonly ISerialConnectionFactory _connectionFactory;
         private ProjectViewModel _projectVM;
         private RelayCommand _exportProjectCSourceCommand;
         private RelayCommand _exportSystemDataCSourceCommand;
         private RelayCommand _openDatalyzerCommand;
+        private RelayCommand _openBoraxBootloaderCommand;
+        private RelayCommand _openTeensyBootloaderCommand;
 
         public MainViewModel(CustomMeasSystemData systemData, IFileIO fileIO, IWindowsService windowsService)
             : this(systemData, fileIO, windowsService, new DotNetSerialConnectionFactory())
@@ -26,6 +30,7 @@ namespace ViewModels
             : base(fileIO, windowsService)
         {
             _systemData = systemData;
+            _connectionFactory = connectionFactory;
             DeviceInteractionVM = new DeviceInteractionViewModel(connectionFactory, fileIO, windowsService);
         }
 
@@ -63,6 +68,19 @@ namespace ViewModels
         public RelayCommand OpenDatalyzerCommand
         {
             get { return _openDatalyzerCommand ?? (_openDatalyzerCommand = new RelayCommand(param => DeviceInteractionVM.Datalyzer.CreateDatalyzerwindow(), predicate => true)); }
+        }
+
+        /// <summary>
+        /// Opens the Borax bootloader screen in a window, with its own link on the serial ports.
+        /// </summary>
+        public RelayCommand OpenBoraxBootloaderCommand
+        {
+            get { return _openBoraxBootloaderCommand ?? (_openBoraxBootloaderCommand = new RelayCommand(param => _windowsService.ShowWindow(new BoraxBootloaderViewModel(_connectionFactory), "Borax Bootloader"), predicate => true)); }
+        }
+
+        public RelayCommand OpenTeensyBootloaderCommand
+        {
+            get { return _openTeensyBootloaderCommand ?? (_openTeensyBootloaderCommand = new RelayCommand(param => _windowsService.ShowWindow(new TeensyBootloaderViewModel(), "Teensy Bootloader"), predicate => true)); }
         }
 
         private void ExportCSource(string source)

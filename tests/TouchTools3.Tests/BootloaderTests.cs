@@ -7,6 +7,8 @@ using Lanrilin.Bootloader;
 using Lanrilin.Checksums;
 using Lanrilin.Common.ViewModels;
 using Lanrilin.Interfaces;
+using Models;
+using ViewModels;
 using Xunit;
 
 namespace TouchTools3.Tests
@@ -31,7 +33,7 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
-        public void BoraxScreenFlashesAHexFileOverItsConnection()
+        public void BoraxScreenFromTheMenuFlashesAHexFileOverItsConnection()
         {
             // Two blocks above 0x10000: 608 bytes (two frames) and, after a gap, 32 bytes.
             var lines = new List<string> { DataFormatsTests.HexLine(0, 4, new byte[] { 0x00, 0x01 }) };
@@ -43,7 +45,10 @@ namespace TouchTools3.Tests
             string path = Path.GetTempFileName();
             File.WriteAllLines(path, lines);
 
-            var vm = new BoraxBootloaderViewModel(new DeviceConnectionFactory()) { FilePath = path };
+            var windows = new TestWindows();
+            new MainViewModel(CustomMeasSystemData.GetSystemData(), new TestFileIO(), windows, new DeviceConnectionFactory()).OpenBoraxBootloaderCommand.Execute(null);
+            var vm = (BoraxBootloaderViewModel)windows.Windows.Single();
+            vm.FilePath = path;
             Assert.False(vm.ProgramCommand.CanExecute(null));
             vm.ConnectionViewModel.ConnectCommand.Execute(vm.ConnectionViewModel.SelectedPortName);
             Assert.True(vm.ProgramCommand.CanExecute(null));
