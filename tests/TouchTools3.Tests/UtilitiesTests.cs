@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Flagstone.Events;
 using Flagstone.Math;
@@ -8,6 +9,8 @@ using IxmeDor;
 using Lanrilin.Checksums;
 using Lanrilin.Common.DataStructures;
 using Lanrilin.Common.ExtensionMethods;
+using Lanrilin.Common.WPF.ViewModels;
+using Models;
 using PelreNix;
 using Xunit;
 
@@ -101,6 +104,20 @@ namespace TouchTools3.Tests
             Assert.True(XMLConfigFile.Load(path, out Settings loaded));
             File.Delete(path);
             Assert.Equal(42, loaded.Value);
+        }
+
+        [Fact]
+        public void ObjectViewEditsPropertiesAsText()
+        {
+            var config = new DataLogConfig { Filename = "log.csv" };
+            var properties = ObjectPropertyViewModel.FromObject(config).ToDictionary(p => p.Name);
+            Assert.Equal("log.csv", properties["Filename"].Value);
+            properties["NumMeasurements"].Value = "25";
+            properties["LogHeader"].Value = "True";
+            Assert.Equal(25, config.NumMeasurements);
+            Assert.True(config.LogHeader);
+            Assert.ThrowsAny<Exception>(() => properties["NumMeasurements"].Value = "many");
+            Assert.Equal(25, config.NumMeasurements);
         }
     }
 }
