@@ -257,7 +257,7 @@ namespace DeviceStandIn
         /// The frame QuickMeasViewDecoder reads: ID, type ID, NumX, NumY, Fletcher16 of the
         /// first ten bytes, the elements, the footer; all little-endian.
         /// </summary>
-        private static byte[] QuickMeasViewFrame(ushort typeID, short[] values)
+        public static byte[] QuickMeasViewFrame(ushort typeID, short[] values)
         {
             var frame = new List<byte> { 0x72, 0xdb, 0x55, 0xaa, (byte)typeID, (byte)(typeID >> 8), (byte)values.Length, (byte)(values.Length >> 8), 1, 0 };
             ushort checksum = Fletcher16.GenChecksum(frame.ToArray(), 0, 10);

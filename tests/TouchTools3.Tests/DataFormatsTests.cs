@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BootLoaderI2cHID;
+using DeviceStandIn;
 using Lanrilin.AnyMeas;
 using Lanrilin.AnyMeas.MinozaCustomMeas;
 using Lanrilin.AnyMeas.Rushmore;
@@ -18,21 +19,6 @@ namespace TouchTools3.Tests
 {
     public class DataFormatsTests
     {
-        private static byte[] QmvFrame(ushort typeId, short[] values)
-        {
-            var frame = new List<byte> { 0x72, 0xdb, 0x55, 0xaa, (byte)typeId, (byte)(typeId >> 8), (byte)values.Length, 0, 1, 0 };
-            ushort checksum = Fletcher16.GenChecksum(frame.ToArray(), 0, 10);
-            frame.Add((byte)checksum);
-            frame.Add((byte)(checksum >> 8));
-            foreach (short v in values)
-            {
-                frame.Add((byte)v);
-                frame.Add((byte)(v >> 8));
-            }
-            frame.AddRange(new byte[] { 0x61, 0xca, 0x66, 0xbb });
-            return frame.ToArray();
-        }
-
         private static QuickMeasViewPacket DecodeAll(QuickMeasViewDecoder decoder, byte[] bytes)
         {
             QuickMeasViewPacket found = null;
@@ -48,14 +34,14 @@ namespace TouchTools3.Tests
         public void QuickMeasViewStreamDecodes()
         {
             var decoder = new QuickMeasViewDecoder();
-            byte[] stream = new byte[] { 0x00, 0x72, 0x00 }.Concat(QmvFrame(3, new short[] { 5, -7, short.MinValue })).ToArray();
+            byte[] stream = new byte[] { 0x00, 0x72, 0x00 }.Concat(TouchDevice.QuickMeasViewFrame(3, new short[] { 5, -7, short.MinValue })).ToArray();
             var packet = DecodeAll(decoder, stream);
             Assert.Equal(3, packet.PacketTypeID);
             Assert.Equal(3, packet.NumXElements);
             Assert.Equal(-7, packet.Elements[1, 0]);
             Assert.Equal(32768, packet.ElementsAbsPeak);
 
-            byte[] bad = QmvFrame(3, new short[] { 1 });
+            byte[] bad = TouchDevice.QuickMeasViewFrame(3, new short[] { 1 });
             bad[10] ^= 0x01;
             Assert.Null(DecodeAll(decoder, bad));
         }
