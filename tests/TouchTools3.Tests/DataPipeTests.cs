@@ -103,7 +103,10 @@ namespace TouchTools3.Tests
         private class VertexRecorder : OpenGL
         {
             public List<double> X = new List<double>();
+            public int Depth, MaxDepth;
             public override void Vertex(double x, double y, double z) { X.Add(x); }
+            public override void Begin(uint mode) { MaxDepth = Math.Max(MaxDepth, ++Depth); }
+            public override void End() { Depth--; }
         }
 
         [Fact]
@@ -131,6 +134,8 @@ namespace TouchTools3.Tests
             Assert.DoesNotContain(0.9, gl.X);
             Assert.Contains(0.6, gl.X);
             Assert.DoesNotContain(0.7, gl.X);
+            // Every Begin is closed before the next one.
+            Assert.Equal(1, gl.MaxDepth);
         }
     }
 }
