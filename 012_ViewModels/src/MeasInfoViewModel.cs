@@ -177,9 +177,15 @@ namespace ViewModels
         private void SetADC(int channel, bool? value)
         {
             if (value == null) return;
-            _model.ADCMask = (ushort)(value.Value ? _model.ADCMask | (1 << channel) : _model.ADCMask & ~(1 << channel));
+            SetADCMaskBit(channel, value.Value);
+            ConfigChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void SetADCMaskBit(int channel, bool enable)
+        {
+            _model.ADCMask = (ushort)(enable ? _model.ADCMask | (1 << channel) : _model.ADCMask & ~(1 << channel));
             OnPropertyChanged("ADCMask");
-            OnConfigChanged($"ADC{channel}_Enable");
+            OnPropertyChanged($"ADC{channel}_Enable");
         }
 
         private ChannelOffsetEntry GetChannelOffset(int channel)
@@ -206,11 +212,8 @@ namespace ViewModels
 
             int index = electrodeStateViewModel.Index;
             _model.ElectrodeStates[index] = (byte)state.Value;
-            bool isSense = SystemData.ElectrodeStatesLUT[state.Value].IsSense;
-            _model.ADCMask = (ushort)(isSense ? _model.ADCMask | (1 << index) : _model.ADCMask & ~(1 << index));
             OnPropertyChanged("ElectrodeStates");
-            OnPropertyChanged("ADCMask");
-            OnPropertyChanged($"ADC{index}_Enable");
+            SetADCMaskBit(index, SystemData.ElectrodeStatesLUT[state.Value].IsSense);
             ElectrodeStateChanged?.Invoke(index, EventArgs.Empty);
             ConfigChanged?.Invoke(this, EventArgs.Empty);
         }
