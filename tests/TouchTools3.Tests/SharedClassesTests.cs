@@ -87,15 +87,16 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
-        public void FileTargetWritesOnlyItsLevels()
+        public void FileTargetWritesOnlyItsLevelsIntoAFolderNotMadeYet()
         {
-            string path = Path.GetTempFileName();
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string path = Path.Combine(folder, "Log.txt");
             var log = new ApplicationLog();
             log.Targets.Add(new FileTarget(path, LogLevels.Error));
             log.Info("info line");
             log.Error("error line");
             string text = File.ReadAllText(path);
-            File.Delete(path);
+            Directory.Delete(folder, true);
             Assert.Contains("error line", text);
             Assert.DoesNotContain("info line", text);
         }

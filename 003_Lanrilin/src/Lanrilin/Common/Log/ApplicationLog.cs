@@ -48,6 +48,7 @@ namespace Lanrilin.Common.Log
         {
             lock (this)
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_path)));
                 File.AppendAllText(_path, line + Environment.NewLine);
             }
         }
