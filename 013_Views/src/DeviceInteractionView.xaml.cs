@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using ViewModels;
@@ -56,6 +57,8 @@ namespace Views
             if( _vm != null )
             {
                 _vm.IsLoaded = true;
+                // The port list is the default view of AvailablePorts, ordered by port number.
+                ((ListCollectionView)CollectionViewSource.GetDefaultView( _vm.ConnectionVM.AvailablePorts )).CustomSort = new ComStringSorter();
                 var mainWnd = Window.GetWindow( this );
                 // F5 starts and Shift+F5 stops; the bindings go on the window so they work
                 // whatever control has focus. They are added on every load and never removed.
