@@ -36,6 +36,7 @@ namespace ViewModels
         private ProjectModel _writtenConfig;
         private bool _isMeasuring;
         private IList<DataPoint> _dataPoints = new List<DataPoint>();
+        private readonly object _dataPointsLock = new object();
         private readonly FPSMonitor _fpsMonitor = new FPSMonitor();
         private RelayCommand _startCommand;
         private RelayCommand _stopCommand;
@@ -108,11 +109,12 @@ namespace ViewModels
         /// </summary>
         public void OnMeasConfigChanged(object sender, EventArgs e)
         {
-            UpdateLiveDataGrid();
             if (_isMeasuring)
             {
                 WriteChangedSettings();
             }
+            // After the write, so the packets streamed under the old settings are already shown.
+            UpdateLiveDataGrid();
         }
 
         public void DataPipe_DestroyWindow()
@@ -205,8 +207,13 @@ namespace ViewModels
                     });
                 }
             }
-            LiveDataViewModels.Clear();
-            LiveDataViewModels.Add(new ProxLiveDataGridViewModel(headers));
+            lock (_dataPointsLock)
+            {
+                // The new grid shows only what is streamed from now on.
+                _dataPoints = new List<DataPoint>();
+                LiveDataViewModels.Clear();
+                LiveDataViewModels.Add(new ProxLiveDataGridViewModel(headers));
+            }
         }
 
         /// <summary>
@@ -240,10 +247,13 @@ namespace ViewModels
                 newPoints.Add(new DataPoint { MapIndex = packet.PacketTypeID * ValuesPerMeas + x, Value = packet.Elements[x, 0] });
             }
             // The list is swapped, not changed, because the views read it from the UI thread.
-            _dataPoints = _dataPoints.Where(point => point.MapIndex / ValuesPerMeas != packet.PacketTypeID).Concat(newPoints).ToList();
-            foreach (var handler in LiveDataViewModels.ToList())
+            lock (_dataPointsLock)
             {
-                handler.UpdateDataPoints(_dataPoints);
+                _dataPoints = _dataPoints.Where(point => point.MapIndex / ValuesPerMeas != packet.PacketTypeID).Concat(newPoints).ToList();
+                foreach (var handler in LiveDataViewModels.ToList())
+                {
+                    handler.UpdateDataPoints(_dataPoints);
+                }
             }
             Datalyzer.UpdateGridValues(packet);
             return newPoints;

@@ -93,6 +93,23 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
+        public void DeletingAMeasurementWhileMeasuringLeavesNoOldValuesInTheGrid()
+        {
+            _vm.Project.MeasInfoList.Insert(1, new AnyMeasInfo_MinozaCustomMeas { GroupIndex = 3, ADCMask = 0xFFFF });
+            _vm.OnMeasConfigChanged(this, EventArgs.Empty);
+            _vm.ConnectionVM.ConnectCommand.Execute(null);
+            _vm.StartCommand.Execute(null);
+            WaitFor(() => Shown(1, 0)?.ManuallyUpdatedValue / 10 == 300);
+
+            // The disabled measurement moves into column 1, which the stream no longer fills.
+            _vm.Project.MeasInfoList.RemoveAt(1);
+            _vm.OnMeasConfigChanged(this, EventArgs.Empty);
+            WaitFor(() => Shown(0, 0) != null);
+            Thread.Sleep(100);
+            Assert.All(Enumerable.Range(0, 16), channel => Assert.Null(Shown(1, channel)));
+        }
+
+        [Fact]
         public void LivePacketsGoOutOverTheDataPipeWindow()
         {
             _vm.DataPipeCommand.Execute(null);
