@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Lanrilin.AnyMeas.MinozaCustomMeas;
 using Lanrilin.MVVM;
 using Models;
@@ -12,7 +13,8 @@ namespace ViewModels
     /// <summary>
     /// Edits one measurement record. The table settings are chosen from the system data's tables,
     /// whose positions are the bytes stored in the record. Every edit is written to the model and
-    /// raises ConfigChanged; a null value (rows that differ) is not written.
+    /// raises ConfigChanged; a null value (rows that differ) is not written, and the property reads
+    /// null until a value is set to it.
     /// </summary>
     public class MeasInfoViewModel : ViewModelBase
     {
@@ -25,6 +27,7 @@ namespace ViewModels
         public event EventHandler ElectrodeStateChanged;
 
         private readonly AnyMeasInfo_MinozaCustomMeas _model;
+        private readonly HashSet<string> _blankProperties = new HashSet<string>();
         private bool _IsSelected;
 
         public MeasInfoViewModel(ref AnyMeasInfo_MinozaCustomMeas model, CustomMeasSystemData systemData)
@@ -59,14 +62,14 @@ namespace ViewModels
 
         public bool? Enable
         {
-            get { return _model.Enable; }
-            set { if (value != null) { _model.Enable = value.Value; OnConfigChanged("Enable"); } }
+            get { return IsBlank() ? null : (bool?)_model.Enable; }
+            set { if (!Blanked(value)) { _model.Enable = value.Value; OnConfigChanged("Enable"); } }
         }
 
         public byte? GroupIndex
         {
-            get { return _model.GroupIndex; }
-            set { if (value != null) { _model.GroupIndex = value.Value; OnConfigChanged("GroupIndex"); } }
+            get { return IsBlank() ? null : (byte?)_model.GroupIndex; }
+            set { if (!Blanked(value)) { _model.GroupIndex = value.Value; OnConfigChanged("GroupIndex"); } }
         }
 
         public byte[] ElectrodeStates
@@ -99,8 +102,8 @@ namespace ViewModels
 
         public GainEntry SelectedGain
         {
-            get { return SystemData.GainLUT.ElementAtOrDefault(_model.GlobalGain); }
-            set { if (value != null) { _model.GlobalGain = (byte)SystemData.GainLUT.IndexOf(value); OnConfigChanged("SelectedGain"); } }
+            get { return IsBlank() ? null : SystemData.GainLUT.ElementAtOrDefault(_model.GlobalGain); }
+            set { if (!Blanked(value)) { _model.GlobalGain = (byte)SystemData.GainLUT.IndexOf(value); OnConfigChanged("SelectedGain"); } }
         }
 
         /// <summary>
@@ -111,6 +114,7 @@ namespace ViewModels
         {
             get
             {
+                if (IsBlank()) return null;
                 var magnitudes = SystemData.GlobalOffsetLUT.Where(entry => entry.Value >= 0).ToList();
                 int index = _model.GlobalOffset < 0 ? -_model.GlobalOffset : _model.GlobalOffset;
                 if (index >= magnitudes.Count) return null;
@@ -119,7 +123,7 @@ namespace ViewModels
             }
             set
             {
-                if (value == null) return;
+                if (Blanked(value)) return;
                 int index = SystemData.GlobalOffsetLUT.Where(entry => entry.Value >= 0).ToList().FindIndex(entry => entry.Value == (value.Value < 0 ? -value.Value : value.Value));
                 _model.GlobalOffset = (sbyte)(value.Value < 0 ? -index : index);
                 OnConfigChanged("SelectedOffset");
@@ -128,26 +132,26 @@ namespace ViewModels
 
         public ChannelOffsetMultiplierEntry SelectedChannelOffsetMultiplier
         {
-            get { return SystemData.ChannelOffsetMultiplierLUT.ElementAtOrDefault(_model.ChannelOffsetMultiplier); }
-            set { if (value != null) { _model.ChannelOffsetMultiplier = (byte)SystemData.ChannelOffsetMultiplierLUT.IndexOf(value); OnConfigChanged("SelectedChannelOffsetMultiplier"); } }
+            get { return IsBlank() ? null : SystemData.ChannelOffsetMultiplierLUT.ElementAtOrDefault(_model.ChannelOffsetMultiplier); }
+            set { if (!Blanked(value)) { _model.ChannelOffsetMultiplier = (byte)SystemData.ChannelOffsetMultiplierLUT.IndexOf(value); OnConfigChanged("SelectedChannelOffsetMultiplier"); } }
         }
 
         public ToggleFrequencyEntry SelectedFrequency
         {
-            get { return SystemData.ToggleFrequencyLUT.ElementAtOrDefault(_model.ToggleFrequency); }
-            set { if (value != null) { _model.ToggleFrequency = (byte)SystemData.ToggleFrequencyLUT.IndexOf(value); OnConfigChanged("SelectedFrequency"); } }
+            get { return IsBlank() ? null : SystemData.ToggleFrequencyLUT.ElementAtOrDefault(_model.ToggleFrequency); }
+            set { if (!Blanked(value)) { _model.ToggleFrequency = (byte)SystemData.ToggleFrequencyLUT.IndexOf(value); OnConfigChanged("SelectedFrequency"); } }
         }
 
         public ApertureLengthEntry SelectedApertureLength
         {
-            get { return SystemData.ApertureLengthLUT.ElementAtOrDefault(_model.ApertureLength); }
-            set { if (value != null) { _model.ApertureLength = (byte)SystemData.ApertureLengthLUT.IndexOf(value); OnConfigChanged("SelectedApertureLength"); } }
+            get { return IsBlank() ? null : SystemData.ApertureLengthLUT.ElementAtOrDefault(_model.ApertureLength); }
+            set { if (!Blanked(value)) { _model.ApertureLength = (byte)SystemData.ApertureLengthLUT.IndexOf(value); OnConfigChanged("SelectedApertureLength"); } }
         }
 
         public WaveformEntry SelectedWaveform
         {
-            get { return SystemData.WaveformLUT.ElementAtOrDefault(_model.Waveform); }
-            set { if (value != null) { _model.Waveform = (byte)SystemData.WaveformLUT.IndexOf(value); OnConfigChanged("SelectedWaveform"); } }
+            get { return IsBlank() ? null : SystemData.WaveformLUT.ElementAtOrDefault(_model.Waveform); }
+            set { if (!Blanked(value)) { _model.Waveform = (byte)SystemData.WaveformLUT.IndexOf(value); OnConfigChanged("SelectedWaveform"); } }
         }
 
         public ChannelOffsetEntry CH0 { get { return GetChannelOffset(0); } set { SetChannelOffset(0, value); } }
@@ -171,12 +175,12 @@ namespace ViewModels
 
         private bool? GetADC(int channel)
         {
-            return (_model.ADCMask & (1 << channel)) != 0;
+            return IsBlank($"ADC{channel}_Enable") ? null : (bool?)((_model.ADCMask & (1 << channel)) != 0);
         }
 
         private void SetADC(int channel, bool? value)
         {
-            if (value == null) return;
+            if (Blanked(value, $"ADC{channel}_Enable")) return;
             SetADCMaskBit(channel, value.Value);
             ConfigChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -184,18 +188,19 @@ namespace ViewModels
         private void SetADCMaskBit(int channel, bool enable)
         {
             _model.ADCMask = (ushort)(enable ? _model.ADCMask | (1 << channel) : _model.ADCMask & ~(1 << channel));
+            _blankProperties.Remove($"ADC{channel}_Enable");
             OnPropertyChanged("ADCMask");
             OnPropertyChanged($"ADC{channel}_Enable");
         }
 
         private ChannelOffsetEntry GetChannelOffset(int channel)
         {
-            return SystemData.ChannelOffsetLUT.FirstOrDefault(entry => entry.Value == _model.ChannelOffsets[channel]);
+            return IsBlank($"CH{channel}") ? null : SystemData.ChannelOffsetLUT.FirstOrDefault(entry => entry.Value == _model.ChannelOffsets[channel]);
         }
 
         private void SetChannelOffset(int channel, ChannelOffsetEntry value)
         {
-            if (value == null) return;
+            if (Blanked(value, $"CH{channel}")) return;
             _model.ChannelOffsets[channel] = value.Value;
             OnConfigChanged($"CH{channel}");
         }
@@ -218,8 +223,26 @@ namespace ViewModels
             ConfigChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        private bool IsBlank([CallerMemberName] string propertyName = null)
+        {
+            return _blankProperties.Contains(propertyName);
+        }
+
+        /// <summary>
+        /// A null value blanks the property, which then reads null until a value is set to it.
+        /// Returns whether the value was null.
+        /// </summary>
+        private bool Blanked(object value, [CallerMemberName] string propertyName = null)
+        {
+            if (value != null) return false;
+            _blankProperties.Add(propertyName);
+            OnPropertyChanged(propertyName);
+            return true;
+        }
+
         private void OnConfigChanged(string propertyName)
         {
+            _blankProperties.Remove(propertyName);
             OnPropertyChanged(propertyName);
             ConfigChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -126,6 +126,39 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
+        public void SettingsThatDifferReadBlankUntilAValueIsPicked()
+        {
+            // The several-rows editor: a fresh record whose settings the selected rows do not share.
+            var record = new AnyMeasInfo_MinozaCustomMeas { GlobalGain = 2 };
+            var meas = new MeasInfoViewModel(ref record, CustomMeasSystemData.GetSystemData());
+            int changes = 0;
+            var changed = new List<string>();
+            meas.ConfigChanged += (s, e) => changes++;
+            meas.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            var gain = meas.SelectedGain;
+            var offset = meas.CH0;
+            meas.SelectedGain = null;
+            meas.ADC7_Enable = null;
+            meas.CH0 = null;
+            Assert.Null(meas.SelectedGain);
+            Assert.Null(meas.ADC7_Enable);
+            Assert.Null(meas.CH0);
+            Assert.Equal(0, changes);
+
+            // Picking the values shown before writes them, so the view copies them to every row.
+            changed.Clear();
+            meas.SelectedGain = gain;
+            meas.ADC7_Enable = false;
+            meas.CH0 = offset;
+            Assert.Same(gain, meas.SelectedGain);
+            Assert.Equal(false, meas.ADC7_Enable);
+            Assert.Same(offset, meas.CH0);
+            Assert.Equal(2, record.GlobalGain);
+            Assert.Equal(3, changes);
+            Assert.Equal(new[] { "SelectedGain", "ADCMask", "ADC7_Enable", "CH0" }, changed);
+        }
+
+        [Fact]
         public void ElectrodeStateStepSetsStateAndAdc()
         {
             int changes = 0;
