@@ -79,5 +79,21 @@ namespace TouchTools3.Tests
             vm.ConnectionViewModel.DisconnectCommand.Execute(null);
             Assert.False(vm.ProgramCommand.CanExecute(null));
         }
+
+        [Fact]
+        public void HexFileWithoutAnAddressRecordIsNotOffsetByThePreviousFile()
+        {
+            string first = Path.GetTempFileName(), second = Path.GetTempFileName();
+            File.WriteAllLines(first, new[] { DataFormatsTests.HexLine(0, 4, new byte[] { 0x00, 0x01 }), DataFormatsTests.HexLine(0x100, 0, new byte[4]), DataFormatsTests.HexLine(0, 1, new byte[0]) });
+            File.WriteAllLines(second, new[] { DataFormatsTests.HexLine(0x100, 0, new byte[4]), DataFormatsTests.HexLine(0, 1, new byte[0]) });
+            var firstParser = new HexFileParser(first);
+            firstParser.Parse();
+            var secondParser = new HexFileParser(second);
+            secondParser.Parse();
+            File.Delete(first);
+            File.Delete(second);
+            Assert.Equal(0x10100u, firstParser.recList.Single().address);
+            Assert.Equal(0x100u, secondParser.recList.Single().address);
+        }
     }
 }

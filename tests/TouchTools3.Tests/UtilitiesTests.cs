@@ -58,6 +58,26 @@ namespace TouchTools3.Tests
             Assert.True(thread.Finished);
         }
 
+        private class CountingEventThread : BaseThread_Event
+        {
+            public int Runs;
+            public CountingEventThread() : base("event test") { _joinWaitmS = 500; }
+            protected override void DoWorkMethod() { Runs++; }
+        }
+
+        [Fact]
+        public void EventThreadStopsWithoutAnotherSignal()
+        {
+            var thread = new CountingEventThread();
+            thread.ThreadStart();
+            thread.SetEvent();
+            Thread.Sleep(200);
+            thread.ThreadStop();
+            thread.ThreadStart();
+            thread.ThreadStop();
+            Assert.Equal(1, thread.Runs);
+        }
+
         [Fact]
         public void MethodStatsMinimumFollowsLongRuns()
         {
@@ -66,6 +86,12 @@ namespace TouchTools3.Tests
             Thread.Sleep(30);
             stats.Stop();
             Assert.True(stats.MinDuration >= 0.02, "min " + stats.MinDuration);
+        }
+
+        [Fact]
+        public void AbsolutePathKeepsTheLastFolderOfTheBase()
+        {
+            Assert.Equal(@"C:\Projects\Touch" + Path.DirectorySeparatorChar + "panel.xml", Flagstone.IO.Directory.GetAbsolutePath(@"C:\Projects\Touch", "panel.xml"));
         }
 
         [Fact]

@@ -56,7 +56,16 @@ namespace Lanrilin.Bootloader
             {
                 // The entry point passed to FormatImage and Validate is the 32-bit value at offset
                 // 4 of the first record's buffer, read in machine byte order.
-                uint encrypt = ParseHexFile( hexFilePath, out _recList );
+                uint encrypt;
+                try
+                {
+                    encrypt = ParseHexFile( hexFilePath, out _recList );
+                }
+                catch ( Exception ex )
+                {
+                    ReportStatus( "Failure: reading hex file: " + ex.Message + "\r\n", false );
+                    return;
+                }
 
                 // A reset before the status check puts the device in a known state whether it was
                 // running firmware or already in the bootloader.

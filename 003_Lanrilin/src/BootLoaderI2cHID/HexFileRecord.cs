@@ -7,7 +7,8 @@ namespace BootLoaderI2cHID
 {
     /// <summary>
     /// One parsed Intel HEX line. The segment and extended offsets are static, so they carry over
-    /// between records and parser instances until another address record replaces them.
+    /// between the records of a file until another address record replaces them; each
+    /// HexFileParser.Parse starts them at zero.
     /// </summary>
     public class HexFileRecord
     {
@@ -104,6 +105,8 @@ namespace BootLoaderI2cHID
                                 break;
 
                             case RecordType.start_segment_address:
+                                // The four data bytes hold the start address.
+                                buf.AddRange(list.Take(4));
                                 break;
 
                             case RecordType.extended_linear_address:
@@ -116,6 +119,8 @@ namespace BootLoaderI2cHID
                                 break;
 
                             case RecordType.start_linear_address:
+                                // The four data bytes hold the start address.
+                                buf.AddRange(list.Take(4));
                                 break;
 
                             default:

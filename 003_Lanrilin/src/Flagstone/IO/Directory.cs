@@ -121,7 +121,7 @@ namespace Flagstone.IO
         }
 
         /// <summary>
-        /// Combines the folder of the base path with the relative path
+        /// Combines the base folder with the relative path
         /// </summary>
         /// <param name="absoluteBasePath">excluding the file name</param>
         /// <param name="relativePath">with file name</param>
@@ -133,9 +133,8 @@ namespace Flagstone.IO
                 return relativePath; 
             }
 
-            // The base path's last segment is dropped as a file name, so a base ending in a folder
-            // name loses that folder.
-            string currentPath = GetOnlyPath(absoluteBasePath);
+            // The base is a folder; a trailing backslash is dropped so only one separator joins them.
+            string currentPath = absoluteBasePath.TrimEnd('\\');
             return currentPath + Path.DirectorySeparatorChar + relativePath;
         }
 

@@ -289,9 +289,9 @@ namespace Flagstone.Log
 
                 // for thread safty
                 lock(_writelock)
+                using (System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write))
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(fs))
                 {
-                    System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
-                    System.IO.StreamWriter sw = new System.IO.StreamWriter(fs);
                     // OpenOrCreate starts at offset zero, so seeking to the end is what turns this
                     // into an append instead of an overwrite.
                     fs.Seek(0, System.IO.SeekOrigin.End);

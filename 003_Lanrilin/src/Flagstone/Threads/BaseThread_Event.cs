@@ -17,9 +17,9 @@ namespace Flagstone.Threads
         {
             while (this.ThreadCanRun)
             {
-                // Blocks until signalled; after ThreadStop the loop ends only once another
-                // SetEvent wakes it.
-                _event.WaitOne();
+                // Waits for a signal, waking every 100 ms so a ThreadStop ends the loop without one.
+                if (!_event.WaitOne(100))
+                    continue;
 
                 _threadPaused = (this.ThreadShouldPause) ? true : false;
                 if (_threadPaused)

@@ -172,10 +172,18 @@ namespace Lanrilin.Common.IO
 		bool GetFileHandle(string path)
 		{
 			// Opening with OpenOrCreate creates an empty file if the path vanished between the
-			// release and this call.
+			// release and this call. A file that another process holds open for writing is not
+			// acquired now; the next read or write tries again.
 			if (!_OpenFiles.ContainsKey(path))
 			{
-				_OpenFiles.Add(path, File.Open(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read));
+				try
+				{
+					_OpenFiles.Add(path, File.Open(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read));
+				}
+				catch (IOException)
+				{
+					return false;
+				}
 			}
 			return true;
 		}
