@@ -126,6 +126,7 @@ public class DataPipe_Receiver : IDisposable
 
         bThreadExit = false;
         FeedThread = new Thread(new ParameterizedThreadStart(ReceiveThreadFunc));
+        FeedThread.IsBackground = true;
         FeedThread.SetApartmentState(ApartmentState.STA);
         FeedThread.Start(this);
     }

@@ -86,6 +86,36 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
+        public void ReceiversDeliverOnBackgroundThreadsThatDoNotKeepTheProcessAlive()
+        {
+            var background = new List<bool>();
+            var arrived = new CountdownEvent(2);
+            var live = new Lanrilin.Common.DataPipe_Receiver("live");
+            live.OnReceivedDataPipePacket += p => { lock (background) background.Add(Thread.CurrentThread.IsBackground); arrived.Signal(); };
+            var gridInfo = new DataPipe_ReceiverInfo { MessageType = DataPipe_MessageType.Unicast, TargetIPAddress = "127.0.0.1", TargetPort = 47815 };
+            gridInfo.dataPipePacketCallback = p => { lock (background) background.Add(Thread.CurrentThread.IsBackground); arrived.Signal(); };
+            Assert.True(live.Enable(new DataPipe_ReceiverInfo { MessageType = DataPipe_MessageType.Unicast, TargetIPAddress = "127.0.0.1", TargetPort = 47814 }));
+            var liveSender = new Lanrilin.Common.DataPipe_Sender("live");
+            try
+            {
+                using (new DataPipe_Receiver(gridInfo))
+                using (var gridSender = new DataPipe_Sender(new DataPipe_SenderInfo { MessageType = DataPipe_MessageType.Unicast, TargetIPAddress = "127.0.0.1", TargetPort = 47815 }))
+                {
+                    Assert.True(liveSender.Enable(new DataPipe_SenderInfo { MessageType = DataPipe_MessageType.Unicast, TargetIPAddress = "127.0.0.1", TargetPort = 47814 }));
+                    Assert.True(liveSender.Send(new Lanrilin.Common.DataPipePacket { PacketObjectType = "Live", PacketObjectData = new byte[] { 1 } }));
+                    gridSender.Send(new DataPipePacket { PacketObjectType = "Grid", PacketObjectData = new byte[] { 1 } });
+                    Assert.True(arrived.Wait(5000));
+                }
+            }
+            finally
+            {
+                liveSender.Disable();
+                live.Disable();
+            }
+            Assert.Equal(new[] { true, true }, background);
+        }
+
+        [Fact]
         public void LiveFrameReachesDatalyzerViewModelAndCameraPresetApplies()
         {
             var datalyzer = new Datalyzer();

@@ -115,6 +115,7 @@ namespace Lanrilin.Common
             this.disposed = false;
             bThreadExit = false;
             FeedThread = new Thread(new ParameterizedThreadStart(ReceiveThreadFunc));
+            FeedThread.IsBackground = true;
             FeedThread.SetApartmentState(ApartmentState.STA);
             FeedThread.Start(this);
 
