@@ -33,8 +33,8 @@ public class DataPipe_Sender : IDisposable
         IPHostEntry hostEntry;
         try
         {
-            // If the name does not resolve, the constructor returns early with no socket. Dispose
-            // allows for that null socket.
+            // If the name does not resolve, the constructor returns early with no socket. Send
+            // then reports the host as not found, and Dispose allows for that null socket.
             hostEntry = Dns.GetHostEntry(SenderInfo.TargetIPAddress);
         }
         catch (Exception)
@@ -96,6 +96,8 @@ public class DataPipe_Sender : IDisposable
     { 
         // The whole packet goes out as one datagram, and the receiver reads at most 65000 bytes of
         // it.
+        if (SenderSocket == null)
+            throw new SocketException((int)SocketError.HostNotFound);
         SenderSocket.SendTo(BytesToSend, 0, BytesToSend.Length, SocketFlags.None, SenderIPEndPoint);
     }
     

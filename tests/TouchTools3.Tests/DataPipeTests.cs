@@ -116,6 +116,16 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
+        public void GridPipeSenderWhoseTargetDoesNotResolveReportsItOnSend()
+        {
+            // 0.0.0.0 names no target, so resolving it fails without a lookup.
+            using (var sender = new DataPipe_Sender(new DataPipe_SenderInfo { MessageType = DataPipe_MessageType.Unicast, TargetIPAddress = "0.0.0.0", TargetPort = 47816 }))
+            {
+                Assert.Throws<SocketException>(() => sender.Send(new DataPipePacket { PacketObjectType = "Grid", PacketObjectData = new byte[] { 1 } }));
+            }
+        }
+
+        [Fact]
         public void LiveFrameReachesDatalyzerViewModelAndCameraPresetApplies()
         {
             var datalyzer = new Datalyzer();
