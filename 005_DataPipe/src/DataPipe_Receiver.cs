@@ -97,6 +97,11 @@ public class DataPipe_Receiver : IDisposable
             // the port.
             ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
+            // For multicast the socket binds to any local address on the port, not to the group
+            // address, and joins the group once it is bound.
+            ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
+            ReceiverSocket.Bind(ReceiverIPEndPoint);
+
             if (MulticastAddress.IsValid(ReceiveAddress.ToString()))
             { 
                 // multicast enabled
@@ -107,11 +112,6 @@ public class DataPipe_Receiver : IDisposable
                 // multicast not enabled but IGMP loopback
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastLoopback, 1);
             }
-            
-            // For multicast the socket binds to any local address on the port, not to the group
-            // address.
-            ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
-            ReceiverSocket.Bind(ReceiverIPEndPoint);
             bDoingMulticast = true;
          }
         else

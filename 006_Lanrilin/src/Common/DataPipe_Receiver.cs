@@ -88,6 +88,9 @@ namespace Lanrilin.Common
             {// Multicast Socket setting
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
+                ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
+                ReceiverSocket.Bind(ReceiverIPEndPoint);
+
                 if(MulticastAddress.IsValid(ReceiveAddress.ToString()))
                 {
                     ReceiverSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(ReceiveAddress, IPAddress.Any));
@@ -96,9 +99,6 @@ namespace Lanrilin.Common
                 {
                     ReceiverSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastLoopback, 1);
                 }
-
-                ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
-                ReceiverSocket.Bind(ReceiverIPEndPoint);
 
                 bDoingMulticast = true;
             }
