@@ -1577,7 +1577,8 @@ namespace Lanrilin.App.Datalyzer.Views
             if (cellElementX >= 4095) cellElementX = -1;
             if (cellElementY >= 4095) cellElementY = -1;
 
-            if (cellElementX < 0 || cellElementY < 0) return new System.Drawing.Point(-1,-1);
+            // The default grid shown before any grid data has no map and no cells to pick.
+            if (cellElementX < 0 || cellElementY < 0 || this.CellToGridDataMap == null) return new System.Drawing.Point(-1,-1);
 
             return this.CellToGridDataMap[cellElementX, cellElementY];
         }
