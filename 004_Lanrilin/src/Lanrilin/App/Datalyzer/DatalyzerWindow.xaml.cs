@@ -25,9 +25,11 @@ namespace Lanrilin.App.Datalyzer
             this.datalyzer = datalyzer;
 
             // The title shows this assembly's name and file version, then the entry assembly's
-            // name and file version; GetEntryAssembly can return null when the window is hosted
-            // from unmanaged code.
-            Title = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name + " " + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).FileVersion + " --> " + System.Reflection.Assembly.GetEntryAssembly().GetName().Name + " " + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location).FileVersion;
+            // name and file version; GetEntryAssembly returns null when the window is hosted
+            // from unmanaged code, and the title then shows this assembly alone.
+            Title = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name + " " + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).FileVersion;
+            if (System.Reflection.Assembly.GetEntryAssembly() != null)
+                Title += " --> " + System.Reflection.Assembly.GetEntryAssembly().GetName().Name + " " + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location).FileVersion;
 
             this.Loaded += DatalyzerWindow_Loaded;
 
