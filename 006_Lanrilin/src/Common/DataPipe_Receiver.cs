@@ -59,6 +59,8 @@ namespace Lanrilin.Common
 #region interface
         public bool Enable(DataPipe_ReceiverInfo receiverInfo)
         {
+            if (IsEnabled) return false;
+
             IPHostEntry hInfo;
 
             try
