@@ -91,7 +91,8 @@ namespace Lanrilin.Common
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
                 ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
-                ReceiverSocket.Bind(ReceiverIPEndPoint);
+                try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+                catch { ReceiverSocket.Close(); throw; }
 
                 if(MulticastAddress.IsValid(ReceiveAddress.ToString()))
                 {
@@ -109,7 +110,8 @@ namespace Lanrilin.Common
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
                 ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, (int)ReceiverInfo.TargetPort);
-                ReceiverSocket.Bind(ReceiverIPEndPoint);
+                try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+                catch { ReceiverSocket.Close(); throw; }
             }
 
             IsEnabled = true;
