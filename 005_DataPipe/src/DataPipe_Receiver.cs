@@ -100,7 +100,8 @@ public class DataPipe_Receiver : IDisposable
             // For multicast the socket binds to any local address on the port, not to the group
             // address, and joins the group once it is bound.
             ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
-            ReceiverSocket.Bind(ReceiverIPEndPoint);
+            try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+            catch { ReceiverSocket.Close(); throw; }
 
             if (MulticastAddress.IsValid(ReceiveAddress.ToString()))
             { 
@@ -121,7 +122,8 @@ public class DataPipe_Receiver : IDisposable
             // For unicast the socket binds to the resolved local address, so the name must belong
             // to this host.
             ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, (int)ReceiverInfo.TargetPort);
-            ReceiverSocket.Bind(ReceiverIPEndPoint);
+            try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+            catch { ReceiverSocket.Close(); throw; }
         }
 
         bThreadExit = false;
