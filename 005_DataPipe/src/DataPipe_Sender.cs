@@ -42,8 +42,9 @@ public class DataPipe_Sender : IDisposable
             return;
         }
 
-        // The first IPv4 address is used. If there is none, the endpoint keeps IPAddress.None.
-        IPAddress sendAddress = IPAddress.None;
+        // The first IPv4 address is used. If there is none, the constructor returns with no
+        // socket, as for a name that does not resolve.
+        IPAddress sendAddress = null;
         foreach (IPAddress address in hostEntry.AddressList)
         {
             if (address.AddressFamily == AddressFamily.InterNetwork)
@@ -52,6 +53,8 @@ public class DataPipe_Sender : IDisposable
                 break;
             }
         }
+        if (sendAddress == null)
+            return;
 
         int Port = SenderInfo.TargetPort;
         int TTL = SenderInfo.PacketTTL;

@@ -61,7 +61,7 @@ namespace Lanrilin.Common
                 return false;
             }
 
-            IPAddress serverIpAddr = IPAddress.None;
+            IPAddress serverIpAddr = null;
 
             foreach(IPAddress addr in hInfo.AddressList)
             {
@@ -71,6 +71,7 @@ namespace Lanrilin.Common
                     break;
                 }
             }
+            if (serverIpAddr == null) return false;
             
             int sendPort = senderInfo.TargetPort;
             int packetTTL = senderInfo.PacketTTL;
