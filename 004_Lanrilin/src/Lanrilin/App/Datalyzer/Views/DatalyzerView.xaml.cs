@@ -987,7 +987,7 @@ namespace Lanrilin.App.Datalyzer.Views
                             foreach (var _index in _face.Indices)
                             {
                                 CustomPolygon[x, y].UVs.Add(new UV((float)((CustomPolygon[x, y].Vertices[_index.Vertex].X - this.CellRectangles[0, 0].Left) / dsignal_range),
-                                    (float)(dsample_range - (CustomPolygon[x, y].Vertices[_index.Vertex].Y - this.CellRectangles[0, 0].Top) / dsample_range)));
+                                    (float)((dsample_range - (CustomPolygon[x, y].Vertices[_index.Vertex].Y - this.CellRectangles[0, 0].Top)) / dsample_range)));
 
                                 _index.UV = index++;
                             }
