@@ -306,10 +306,10 @@ namespace Lanrilin.App.Datalyzer.Views
                 newWindowWidth = WindowWidth;
 
                 int xMax, yMax;
-                if (this.CellRectangles != null)
+                if (this.CurrentGridData.CellElements != null)
                 {
-                    xMax = this.CellRectangles.GetUpperBound(1) + 1;
-                    yMax = this.CellRectangles.GetUpperBound(0) + 1;
+                    xMax = this.CurrentGridData.CellElements.GetUpperBound(1) + 1;
+                    yMax = this.CurrentGridData.CellElements.GetUpperBound(0) + 1;
                 }
                 else
                 {
