@@ -2449,6 +2449,12 @@ namespace Lanrilin.App.Datalyzer.Views
 
         private void ParentWindow_Closing(object sender, CancelEventArgs e)
         {
+            // The receivers stop first, as their packets are passed on through the senders.
+            if (GridDataPipe_Receiver1 != null) GridDataPipe_Receiver1.Dispose();
+            if (ContactDataPipe_Receiver1 != null) ContactDataPipe_Receiver1.Dispose();
+            if (GridDataPipe_Sender1 != null) GridDataPipe_Sender1.Dispose();
+            if (ContactDataPipe_Sender1 != null) ContactDataPipe_Sender1.Dispose();
+
             if (this.openGL != null && this.openGL.RenderContextProvider != null)
             {
                 ((IDisposable)this.openGL.RenderContextProvider).Dispose();
