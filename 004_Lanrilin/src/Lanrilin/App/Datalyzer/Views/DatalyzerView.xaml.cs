@@ -2444,6 +2444,7 @@ namespace Lanrilin.App.Datalyzer.Views
             var os = this.openGLControl.OpenGL;
 
             var win = Window.GetWindow(this);
+            win.Closing -= ParentWindow_Closing;
             win.Closing += ParentWindow_Closing;
         }
 
