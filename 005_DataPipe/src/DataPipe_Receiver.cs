@@ -97,6 +97,12 @@ public class DataPipe_Receiver : IDisposable
             // the port.
             ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
+            // For multicast the socket binds to any local address on the port, not to the group
+            // address, and joins the group once it is bound.
+            ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
+            try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+            catch { ReceiverSocket.Close(); throw; }
+
             if (MulticastAddress.IsValid(ReceiveAddress.ToString()))
             { 
                 // multicast enabled
@@ -107,11 +113,6 @@ public class DataPipe_Receiver : IDisposable
                 // multicast not enabled but IGMP loopback
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastLoopback, 1);
             }
-            
-            // For multicast the socket binds to any local address on the port, not to the group
-            // address.
-            ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
-            ReceiverSocket.Bind(ReceiverIPEndPoint);
             bDoingMulticast = true;
          }
         else
@@ -121,11 +122,13 @@ public class DataPipe_Receiver : IDisposable
             // For unicast the socket binds to the resolved local address, so the name must belong
             // to this host.
             ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, (int)ReceiverInfo.TargetPort);
-            ReceiverSocket.Bind(ReceiverIPEndPoint);
+            try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+            catch { ReceiverSocket.Close(); throw; }
         }
 
         bThreadExit = false;
         FeedThread = new Thread(new ParameterizedThreadStart(ReceiveThreadFunc));
+        FeedThread.IsBackground = true;
         FeedThread.SetApartmentState(ApartmentState.STA);
         FeedThread.Start(this);
     }

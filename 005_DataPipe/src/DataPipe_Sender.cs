@@ -33,8 +33,8 @@ public class DataPipe_Sender : IDisposable
         IPHostEntry hostEntry;
         try
         {
-            // If the name does not resolve, the constructor returns early with no socket. Dispose
-            // allows for that null socket.
+            // If the name does not resolve, the constructor returns early with no socket. Send
+            // then reports the host as not found, and Dispose allows for that null socket.
             hostEntry = Dns.GetHostEntry(SenderInfo.TargetIPAddress);
         }
         catch (Exception)
@@ -42,8 +42,9 @@ public class DataPipe_Sender : IDisposable
             return;
         }
 
-        // The first IPv4 address is used. If there is none, the endpoint keeps IPAddress.None.
-        IPAddress sendAddress = IPAddress.None;
+        // The first IPv4 address is used. If there is none, the constructor returns with no
+        // socket, as for a name that does not resolve.
+        IPAddress sendAddress = null;
         foreach (IPAddress address in hostEntry.AddressList)
         {
             if (address.AddressFamily == AddressFamily.InterNetwork)
@@ -52,6 +53,8 @@ public class DataPipe_Sender : IDisposable
                 break;
             }
         }
+        if (sendAddress == null)
+            return;
 
         int Port = SenderInfo.TargetPort;
         int TTL = SenderInfo.PacketTTL;
@@ -96,6 +99,8 @@ public class DataPipe_Sender : IDisposable
     { 
         // The whole packet goes out as one datagram, and the receiver reads at most 65000 bytes of
         // it.
+        if (SenderSocket == null)
+            throw new SocketException((int)SocketError.HostNotFound);
         SenderSocket.SendTo(BytesToSend, 0, BytesToSend.Length, SocketFlags.None, SenderIPEndPoint);
     }
     

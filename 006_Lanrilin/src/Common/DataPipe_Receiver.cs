@@ -59,6 +59,8 @@ namespace Lanrilin.Common
 #region interface
         public bool Enable(DataPipe_ReceiverInfo receiverInfo)
         {
+            if (IsEnabled) return false;
+
             IPHostEntry hInfo;
 
             try
@@ -88,6 +90,10 @@ namespace Lanrilin.Common
             {// Multicast Socket setting
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
+                ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
+                try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+                catch { ReceiverSocket.Close(); throw; }
+
                 if(MulticastAddress.IsValid(ReceiveAddress.ToString()))
                 {
                     ReceiverSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(ReceiveAddress, IPAddress.Any));
@@ -97,9 +103,6 @@ namespace Lanrilin.Common
                     ReceiverSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastLoopback, 1);
                 }
 
-                ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
-                ReceiverSocket.Bind(ReceiverIPEndPoint);
-
                 bDoingMulticast = true;
             }
             else
@@ -107,7 +110,8 @@ namespace Lanrilin.Common
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
                 ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, (int)ReceiverInfo.TargetPort);
-                ReceiverSocket.Bind(ReceiverIPEndPoint);
+                try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
+                catch { ReceiverSocket.Close(); throw; }
             }
 
             IsEnabled = true;
@@ -115,6 +119,7 @@ namespace Lanrilin.Common
             this.disposed = false;
             bThreadExit = false;
             FeedThread = new Thread(new ParameterizedThreadStart(ReceiveThreadFunc));
+            FeedThread.IsBackground = true;
             FeedThread.SetApartmentState(ApartmentState.STA);
             FeedThread.Start(this);
 

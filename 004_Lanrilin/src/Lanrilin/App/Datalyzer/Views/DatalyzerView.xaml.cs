@@ -306,10 +306,10 @@ namespace Lanrilin.App.Datalyzer.Views
                 newWindowWidth = WindowWidth;
 
                 int xMax, yMax;
-                if (this.CellRectangles != null)
+                if (this.CurrentGridData.CellElements != null)
                 {
-                    xMax = this.CellRectangles.GetUpperBound(1) + 1;
-                    yMax = this.CellRectangles.GetUpperBound(0) + 1;
+                    xMax = this.CurrentGridData.CellElements.GetUpperBound(1) + 1;
+                    yMax = this.CurrentGridData.CellElements.GetUpperBound(0) + 1;
                 }
                 else
                 {
@@ -987,7 +987,7 @@ namespace Lanrilin.App.Datalyzer.Views
                             foreach (var _index in _face.Indices)
                             {
                                 CustomPolygon[x, y].UVs.Add(new UV((float)((CustomPolygon[x, y].Vertices[_index.Vertex].X - this.CellRectangles[0, 0].Left) / dsignal_range),
-                                    (float)(dsample_range - (CustomPolygon[x, y].Vertices[_index.Vertex].Y - this.CellRectangles[0, 0].Top) / dsample_range)));
+                                    (float)((dsample_range - (CustomPolygon[x, y].Vertices[_index.Vertex].Y - this.CellRectangles[0, 0].Top)) / dsample_range)));
 
                                 _index.UV = index++;
                             }
@@ -1577,7 +1577,8 @@ namespace Lanrilin.App.Datalyzer.Views
             if (cellElementX >= 4095) cellElementX = -1;
             if (cellElementY >= 4095) cellElementY = -1;
 
-            if (cellElementX < 0 || cellElementY < 0) return new System.Drawing.Point(-1,-1);
+            // The default grid shown before any grid data has no map and no cells to pick.
+            if (cellElementX < 0 || cellElementY < 0 || this.CellToGridDataMap == null) return new System.Drawing.Point(-1,-1);
 
             return this.CellToGridDataMap[cellElementX, cellElementY];
         }
@@ -2443,11 +2444,18 @@ namespace Lanrilin.App.Datalyzer.Views
             var os = this.openGLControl.OpenGL;
 
             var win = Window.GetWindow(this);
+            win.Closing -= ParentWindow_Closing;
             win.Closing += ParentWindow_Closing;
         }
 
         private void ParentWindow_Closing(object sender, CancelEventArgs e)
         {
+            // The receivers stop first, as their packets are passed on through the senders.
+            if (GridDataPipe_Receiver1 != null) GridDataPipe_Receiver1.Dispose();
+            if (ContactDataPipe_Receiver1 != null) ContactDataPipe_Receiver1.Dispose();
+            if (GridDataPipe_Sender1 != null) GridDataPipe_Sender1.Dispose();
+            if (ContactDataPipe_Sender1 != null) ContactDataPipe_Sender1.Dispose();
+
             if (this.openGL != null && this.openGL.RenderContextProvider != null)
             {
                 ((IDisposable)this.openGL.RenderContextProvider).Dispose();
