@@ -196,6 +196,21 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
+        public void YesThenCancelledSaveAsStopsClose()
+        {
+            _windows.Press = dialog => dialog.NoCommand;
+            var a = New("a.xml");
+            File.SetAttributes(a, FileAttributes.ReadOnly);
+            _vm.OpenSpecificProjectCommand.Execute(FileOf(a));
+            _vm.Project.MeasInfoList[0].GroupIndex = 3;
+
+            // Yes on a read-only file asks for a new one; cancelling that stops the close.
+            _windows.Press = dialog => dialog.YesCommand;
+            _fileIO.DialogAnswers.Enqueue(null);
+            Assert.False(_vm.CanClose());
+        }
+
+        [Fact]
         public void StartRestoresRecentListAndOpensCommandLineProject()
         {
             _windows.Press = dialog => dialog.NoCommand;

@@ -87,7 +87,7 @@ namespace Lanrilin.Common.WPF.ViewModels
         }
 
         /// <summary>
-        /// Returns false only when the user cancels the unsaved-changes prompt.
+        /// Returns false only when the user cancels the unsaved-changes prompt or the save it asks for.
         /// </summary>
         public virtual bool CanClose()
         {
@@ -139,12 +139,12 @@ namespace Lanrilin.Common.WPF.ViewModels
             {
                 UnsavedChangesViewModel dialog = new UnsavedChangesViewModel(_windowsService);
                 dialog.UnsavedItems.Add(ProjectFile.FileName);
-                // Yes saves and then lets the caller continue. No continues without saving. Only
-                // Cancel stops the caller.
+                // Yes saves and then lets the caller continue, unless the save is cancelled. No
+                // continues without saving. Cancel stops the caller.
                 switch (dialog.ShowDialog())
                 {
                     case SaveChangesDialogResult.Yes:
-                        SaveProject();
+                        if (!SaveProject()) return false;
                         break;
                     case SaveChangesDialogResult.No:
                         break;
@@ -329,17 +329,17 @@ namespace Lanrilin.Common.WPF.ViewModels
             }
         }
 
-        private void SaveProject()
+        private bool SaveProject()
         {
             // A read-only file is never overwritten. Saving it goes through Save As instead.
             if (ProjectFile.IsReadOnly)
             {
-                SaveAsProject();
+                return SaveAsProject();
             }
             else
             {
 
-                SaveProject(Project, ProjectFile.FullPath);
+                return SaveProject(Project, ProjectFile.FullPath);
             }
         }
 
@@ -356,9 +356,9 @@ namespace Lanrilin.Common.WPF.ViewModels
             }
         }
 
-        private void SaveAsProject()
+        private bool SaveAsProject()
         {
-            SaveProject(Project, null);
+            return SaveProject(Project, null);
         }
 
         #endregion
