@@ -2,6 +2,7 @@ using Lanrilin.Interfaces;
 using static Lanrilin.Common.CmdInterface;
 using System.Collections;
 using System;
+using System.Linq;
 using System.Threading;
 
 /*
@@ -91,7 +92,7 @@ namespace Lanrilin.ExtAccess
             CmdRespPacket respPacket = null;
             byte[] txCmdByteArray;
 
-            extAccessCmdInterface.GenWriteCmd(transactionID, Address, Buffer, out txCmdByteArray);
+            extAccessCmdInterface.GenWriteCmd(transactionID, Address, Buffer.Take(Length).ToArray(), out txCmdByteArray);
 
             extAccessRespQueue.Clear();
 

@@ -67,8 +67,8 @@ namespace Lanrilin.ExtAccess
             List<byte> cmdBytes = new List<byte>();
 
             cmdBytes.AddRange(BitConverter.GetBytes(Address));
-            // The length comes from Data.Length, not from the Length passed to WriteMemory, so the
-            // whole array is always sent.
+            // The length comes from Data.Length; WriteMemory passes only the Length bytes it is
+            // asked to write.
             cmdBytes.AddRange(BitConverter.GetBytes((ushort)Data.Length));
             cmdBytes.AddRange(Data);
 

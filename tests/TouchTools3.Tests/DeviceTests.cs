@@ -122,6 +122,16 @@ namespace TouchTools3.Tests
         }
 
         [Fact]
+        public void ExtAccessWritesOnlyTheGivenLength()
+        {
+            var memAccess = new ExtAccessByteIO(Connect(new DeviceConnectionFactory()));
+            Assert.True(memAccess.WriteMemory(0x20001000, 2, new byte[] { 1, 2, 3, 4 }));
+            var read = new byte[4];
+            Assert.True(memAccess.ReadMemory(0x20001000, 4, read));
+            Assert.Equal(new byte[] { 1, 2, 0, 0 }, read);
+        }
+
+        [Fact]
         public void BootloaderReadsMemoryAndFlashesAnImage()
         {
             var bootloader = new BoraxBootloaderCmdInterface_ByteIO(Connect(new DeviceConnectionFactory()));
