@@ -19,8 +19,7 @@ namespace Lanrilin.ExtAccess
 {
     /// <summary>
     /// Sends one request at a time and matches the reply by transaction number; calls from several
-    /// threads at once are not coordinated, since the transaction counter and the queue clear are
-    /// unguarded.
+    /// threads at once are not coordinated, since the transaction counter is unguarded.
     /// </summary>
     public class ExtAccessByteIO: IMemAccess
     {
@@ -64,7 +63,7 @@ namespace Lanrilin.ExtAccess
 
             // Drops replies left over from an earlier request that timed out, so a late reply
             // cannot be taken for this one.
-            extAccessRespQueue.Clear();
+            lock (extAccessRespQueueSync) extAccessRespQueue.Clear();
 
             byteIO.SendBytes(txCmdByteArray);
 
@@ -94,7 +93,7 @@ namespace Lanrilin.ExtAccess
 
             extAccessCmdInterface.GenWriteCmd(transactionID, Address, Buffer.Take(Length).ToArray(), out txCmdByteArray);
 
-            extAccessRespQueue.Clear();
+            lock (extAccessRespQueueSync) extAccessRespQueue.Clear();
 
             byteIO.SendBytes(txCmdByteArray);
 
