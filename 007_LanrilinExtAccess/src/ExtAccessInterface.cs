@@ -24,14 +24,13 @@ namespace Lanrilin.ExtAccess
         /// Marshal.SizeOf. The size is cast to ushort, and any value above MaxReadLength is not
         /// checked here.
         /// </summary>
-        public bool ReadConfig<T>(T config) where T : IEndianByteArray, IExtAccessAddress
+        public bool ReadConfig<T>(ref T config) where T : IEndianByteArray, IExtAccessAddress
         {
             int tmpByteArrayLength;
 
             if (MemAccess == null)
             {
-                // Assigning to the parameter only changes the local copy, so the caller's object
-                // is left as it was.
+                // config is passed by reference, so the caller's config is reset to its default.
                 config = default(T);
                 return false;
             }

@@ -74,7 +74,7 @@ namespace TouchTools3.Tests
             var connection = new ConnectionViewModel(new DeviceConnectionFactory());
             connection.ConnectCommand.Execute(null);
             var sysInfo = new SysInfoROConfig();
-            Assert.True(new ExtAccessInterface(new ExtAccessByteIO(connection.Connection), ByteOrder.LittleEndian, 1).ReadConfig(sysInfo));
+            Assert.True(new ExtAccessInterface(new ExtAccessByteIO(connection.Connection), ByteOrder.LittleEndian, 1).ReadConfig(ref sysInfo));
             Assert.Equal(0x0100, sysInfo.VersionId);
 
             var anyMeas = new AnyMeasInterface_ByteIO(connection.Connection);
@@ -115,10 +115,27 @@ namespace TouchTools3.Tests
             var extAccess = new ExtAccessInterface(memAccess, byteOrder, 3);
             Assert.True(extAccess.WriteConfig(new XYFTrackRWPersistConfig { DetectFingerSeed = 0x1234, PalmMaskX4 = 0xBEEF, CWMUseLimit = 7 }));
             var track = new XYFTrackRWPersistConfig();
-            Assert.True(extAccess.ReadConfig(track));
+            Assert.True(extAccess.ReadConfig(ref track));
             Assert.Equal(0x1234, track.DetectFingerSeed);
             Assert.Equal(0xBEEF, track.PalmMaskX4);
             Assert.Equal(7, track.CWMUseLimit);
+        }
+
+        private struct SysInfoIds : IEndianByteArray, IExtAccessAddress
+        {
+            public byte HardwareId, FirmwareId;
+            public uint ExtAccessAddress { get => 0x20000808; }
+            public bool FromByteArray(byte[] bytes, ByteOrder byteOrder) { HardwareId = bytes[0]; FirmwareId = bytes[1]; return true; }
+            public void ToByteArray(out byte[] bytes, ByteOrder byteOrder) { bytes = new[] { HardwareId, FirmwareId }; }
+        }
+
+        [Fact]
+        public void ExtAccessReadsIntoAStructConfig()
+        {
+            var ids = new SysInfoIds();
+            Assert.True(new ExtAccessInterface(new ExtAccessByteIO(Connect(new DeviceConnectionFactory())), ByteOrder.LittleEndian, 1).ReadConfig(ref ids));
+            Assert.Equal(0x10, ids.HardwareId);
+            Assert.Equal(0x01, ids.FirmwareId);
         }
 
         [Fact]
@@ -142,7 +159,7 @@ namespace TouchTools3.Tests
             ByteOrder byteOrder = ByteOrder.BigEndian;
             Assert.True(SysInfo.GetSystemEndianness(bootloader, ref byteOrder));
             var sysInfo = new SysInfoROConfig();
-            Assert.True(new ExtAccessInterface(bootloader, byteOrder, 1).ReadConfig(sysInfo));
+            Assert.True(new ExtAccessInterface(bootloader, byteOrder, 1).ReadConfig(ref sysInfo));
             Assert.Equal(0x0100, sysInfo.VersionId);
 
             byte[] image = Enumerable.Range(0, 600).Select(i => (byte)(i * 7)).ToArray();

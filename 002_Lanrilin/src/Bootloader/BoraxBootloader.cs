@@ -357,7 +357,7 @@ namespace Lanrilin.Bootloader
                 ExtAccessInterface extAccess = new ExtAccessInterface( _bootloader, byteOrder, 100 );
 
                 SysInfoROConfig sysInfo = new SysInfoROConfig();
-                if ( !extAccess.ReadConfig<SysInfoROConfig>( sysInfo ) )
+                if ( !extAccess.ReadConfig<SysInfoROConfig>( ref sysInfo ) )
                 {
                     ReportStatus( "Failed to get read SysInfoROConfig data!", true );
                 }
