@@ -65,23 +65,22 @@ namespace Lanrilin.ExtAccess
                     // this is an RO config
                     int indexLen = index + 4;
                     // The 16-bit set length sits four bytes after the signature. A zero length, or
-                    // one not smaller than the image size, skips the candidate.
+                    // one that runs past the end of the image, skips the candidate.
                     ushort Length = Endianizer.EndianValueTypeFromByteArray<ushort>(hexBytes.ToArray(), ref indexLen, byteOrder);
-                    if (Length != 0 && Length < hexBytes.Count())
+                    if (Length != 0 && index + Length <= hexBytes.Count())
                     {
-                        // GetRange throws if index plus Length runs past the end of the image,
-                        // because the check above only compares Length with the total size.
                         List<byte> roConfigBytes = hexBytes.GetRange(index, Length);
                         uint memAddr = 0x20000000;
 
-                        // Can return null when the access address is missing from the set, and
-                        // FromByteArray then receives null.
+                        // Returns null when the access address is missing from the set or its
+                        // bytes run past the set, and the candidate is then skipped.
                         byte[] configBytes = GetSpecificConfigBytes
                         (
                             memAddr,
                             byteOrder,
                             roConfigBytes
                         );
+                        if (configBytes == null) continue;
 
                         outSysInfoROConfig = new SysInfoROConfig();
 
@@ -96,7 +95,7 @@ namespace Lanrilin.ExtAccess
         /// <summary>
         /// Finds the first entry whose address equals extAccessAddress and returns the configLen
         /// bytes of payload that start 20 bytes after that address. Returns null when the address
-        /// is absent.
+        /// is absent or the payload runs past the end of the set.
         /// </summary>
         static byte[] GetSpecificConfigBytes(uint extAccessAddress, ByteOrder byteOrder, List<byte> roConfigBytes)
         {
@@ -112,6 +111,10 @@ namespace Lanrilin.ExtAccess
             // Length is located directly after the address
             int idx = idxExtAccessAddress + 4;
             ushort configLen = Endianizer.EndianValueTypeFromByteArray<ushort>(roConfigBytes.ToArray(), ref idx, byteOrder);
+            if (idxExtAccessAddress + numReadOnlyConfigEntries + configLen > roConfigBytes.Count)
+            {
+                return null;
+            }
             // The payload begins a fixed 20 bytes past the address, while the length is read at
             // offset 4.
             List<byte> outConfigBytes = roConfigBytes.GetRange(idxExtAccessAddress + numReadOnlyConfigEntries, configLen);

@@ -55,9 +55,9 @@ namespace TouchTools3.Tests
         }
 
         /// <summary>
-        /// An Intel HEX image whose data holds a read-only config set with a SysInfo entry.
+        /// An Intel HEX image whose data holds a read-only config set with a SysInfo entry, then tail.
         /// </summary>
-        private static string WriteImage(SysInfoROConfig sysInfo)
+        private static string WriteImage(SysInfoROConfig sysInfo, IEnumerable<byte> tail = null)
         {
             sysInfo.ToByteArray(out byte[] sysInfoBytes, ByteOrder.LittleEndian);
             var image = new List<byte>(new byte[16]);
@@ -72,6 +72,7 @@ namespace TouchTools3.Tests
             set.AddRange(sysInfoBytes);
             image.AddRange(set);
             image.AddRange(new byte[16]);
+            image.AddRange(tail ?? new byte[0]);
 
             var lines = new List<string> { HexLine(0, 4, new byte[2]) };
             for (int i = 0; i < image.Count; i += 16)
@@ -96,6 +97,41 @@ namespace TouchTools3.Tests
             parser.Parse();
             File.Delete(path);
             Assert.Equal(size, parser.recList.Single().getSize());
+        }
+
+        /// <summary>
+        /// The SysInfo of an image whose valid set is followed by a second candidate at its end:
+        /// signature, set length, two spare bytes, a RAM address, then rest.
+        /// </summary>
+        private static SysInfoROConfig ExtractWithSecondSet(ushort length, params byte[] rest)
+        {
+            var tail = new List<byte>(BitConverter.GetBytes(0x536F7243u));
+            tail.AddRange(BitConverter.GetBytes(length));
+            tail.AddRange(new byte[2]);
+            tail.AddRange(BitConverter.GetBytes(0x20001000u));
+            tail.AddRange(rest);
+            string path = WriteImage(new SysInfoROConfig { VendorId = 0x1234 }, tail);
+            var sysInfo = new BoraxHexFileParser(path).ExtractSysInfoROConfig(ByteOrder.LittleEndian);
+            File.Delete(path);
+            return sysInfo;
+        }
+
+        [Fact]
+        public void HexImageSkipsASetRunningPastItsEnd()
+        {
+            Assert.Equal(0x1234, ExtractWithSecondSet(80).VendorId);
+        }
+
+        [Fact]
+        public void HexImageSkipsASetWithoutSysInfo()
+        {
+            Assert.Equal(0x1234, ExtractWithSecondSet(12).VendorId);
+        }
+
+        [Fact]
+        public void HexImageSkipsASetWhoseSysInfoRunsPastIt()
+        {
+            Assert.Equal(0x1234, ExtractWithSecondSet(18, 0x00, 0x00, 0x00, 0x20, 29, 0).VendorId);
         }
 
         [Fact]
