@@ -25,6 +25,8 @@ namespace Lanrilin.Bootloaders
 	{
 		private readonly string _teensyLoaderPath;
 		private Process _teensyLoaderProcess;
+		// The dispatcher of the thread that creates this object, to which status reports go.
+		private readonly Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
 
 		public StatusReportDelegate StatusReportDelegate;
 
@@ -118,10 +120,9 @@ namespace Lanrilin.Bootloaders
 		{
 			if (StatusReportDelegate != null)
 			{
-				// Dispatcher.CurrentDispatcher belongs to the calling thread, so callbacks from
-				// the process's output and exit events run synchronously on that thread, not
-				// marshalled to whichever thread created this object.
-				Dispatcher.CurrentDispatcher.Invoke(() => StatusReportDelegate(statusString, busy));
+				// Callbacks from the process's output and exit events are marshalled to the thread
+				// that created this object.
+				_dispatcher.Invoke(() => StatusReportDelegate(statusString, busy));
 			}
 		}
 
