@@ -31,6 +31,8 @@ namespace Lanrilin.Bootloader
         private readonly IBootloader _bootloader;
         private BootloaderStatus _status;
         private List<HexFileRecord> _recList;
+        // The dispatcher of the thread that creates this object, to which status reports go.
+        private readonly Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
 
         // virtual delegate function for controller to provide a method to get logging status string out
         public StatusReportDelegate StatusReportDelegate;
@@ -379,14 +381,14 @@ namespace Lanrilin.Bootloader
         }
 
         /// <summary>
-        /// Invokes on the calling thread's dispatcher; from the worker thread this is that thread's
-        /// own dispatcher, not the UI's, so the delegate must marshal to the UI itself.
+        /// Invokes on the dispatcher of the thread that created this object, so reports from the
+        /// worker thread reach the delegate on that thread.
         /// </summary>
         private void ReportStatus( string statusString, bool busy)
         {
             if ( StatusReportDelegate != null )
             {
-                Dispatcher.CurrentDispatcher.Invoke( () =>
+                _dispatcher.Invoke( () =>
                 {
                     StatusReportDelegate( statusString, busy );
                 } );
