@@ -107,11 +107,13 @@ namespace Lanrilin.Bootloaders
 
 		private void OnProcessExited(object sender, EventArgs e)
 		{
+			// Waits until the output is read to its end, so lines still buffered at exit reach the
+			// callback before it is detached.
+			_teensyLoaderProcess.WaitForExit();
 			_teensyLoaderProcess.OutputDataReceived -= OnProgrammerOutputReceived;
 			_teensyLoaderProcess.Exited -= OnProcessExited;			
-			// Output reading is cancelled only after the process exits, so lines still buffered at
-			// exit may be dropped before they reach the callback.
 			_teensyLoaderProcess.CancelOutputRead();
+			_teensyLoaderProcess.Dispose();
 
 			ReportStatus("Done\r\n", false);
 		}
