@@ -160,10 +160,11 @@ namespace Views
 
             // We should never allow any null values to propagate into the selected electrode state
             // view models for the individual anymeasinfos
-            if (stateIndex != null)
+            if (stateIndex != null && MeasInfoDataGrid.SelectedItems.Count > 0)
             {
                 // Every selected row gets the same state index; a null index means the rows
-                // differed and nothing was chosen, so they are left unchanged.
+                // differed and nothing was chosen, so they are left unchanged, and with no row
+                // selected (the blank placeholder) there is nothing to update.
                 foreach (var item in MeasInfoDataGrid.SelectedItems)
                 {
                     (item as MeasInfoViewModel).ElectrodeStateViewModels[index].SelectedStateIndex = stateIndex;
