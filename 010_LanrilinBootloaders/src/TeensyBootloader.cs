@@ -25,6 +25,8 @@ namespace Lanrilin.Bootloaders
 	{
 		private readonly string _teensyLoaderPath;
 		private Process _teensyLoaderProcess;
+		// The dispatcher of the thread that creates this object, to which status reports go.
+		private readonly Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
 
 		public StatusReportDelegate StatusReportDelegate;
 
@@ -105,11 +107,13 @@ namespace Lanrilin.Bootloaders
 
 		private void OnProcessExited(object sender, EventArgs e)
 		{
+			// Waits until the output is read to its end, so lines still buffered at exit reach the
+			// callback before it is detached.
+			_teensyLoaderProcess.WaitForExit();
 			_teensyLoaderProcess.OutputDataReceived -= OnProgrammerOutputReceived;
 			_teensyLoaderProcess.Exited -= OnProcessExited;			
-			// Output reading is cancelled only after the process exits, so lines still buffered at
-			// exit may be dropped before they reach the callback.
 			_teensyLoaderProcess.CancelOutputRead();
+			_teensyLoaderProcess.Dispose();
 
 			ReportStatus("Done\r\n", false);
 		}
@@ -118,10 +122,9 @@ namespace Lanrilin.Bootloaders
 		{
 			if (StatusReportDelegate != null)
 			{
-				// Dispatcher.CurrentDispatcher belongs to the calling thread, so callbacks from
-				// the process's output and exit events run synchronously on that thread, not
-				// marshalled to whichever thread created this object.
-				Dispatcher.CurrentDispatcher.Invoke(() => StatusReportDelegate(statusString, busy));
+				// Callbacks from the process's output and exit events are marshalled to the thread
+				// that created this object.
+				_dispatcher.Invoke(() => StatusReportDelegate(statusString, busy));
 			}
 		}
 
