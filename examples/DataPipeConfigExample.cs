@@ -1,4 +1,4 @@
-// Example for the DataPipe config dialog (005, a WinForms library control): opens it and prints the settings it returns.
+// Example for the DataPipe config dialog (a WinForms library control): opens it and prints the settings it returns.
 using System;
 using __DataPipe;
 

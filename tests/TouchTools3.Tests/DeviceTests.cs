@@ -22,7 +22,7 @@ using Xunit;
 namespace TouchTools3.Tests
 {
     /// <summary>
-    /// The protocol layers (001, 007, 009) over the device stand-in.
+    /// The protocol layers (AnyMeas, ExtAccess, Borax bootloader) over the device stand-in.
     /// </summary>
     public class DeviceTests
     {
