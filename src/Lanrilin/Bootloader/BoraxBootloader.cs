@@ -58,10 +58,10 @@ namespace Lanrilin.Bootloader
             {
                 // The entry point passed to FormatImage and Validate is the 32-bit value at offset
                 // 4 of the first record's buffer, read in machine byte order.
-                uint encrypt;
+                uint entryPoint;
                 try
                 {
-                    encrypt = ParseHexFile( hexFilePath, out _recList );
+                    entryPoint = ParseHexFile( hexFilePath, out _recList );
                 }
                 catch ( Exception ex )
                 {
@@ -105,7 +105,7 @@ namespace Lanrilin.Bootloader
                 // The region count is cast to byte, so more than 255 records would wrap. 0x0020
                 // and 0x07 must match the values passed to Validate, which reformats with them on
                 // failure.
-                ret = _bootloader.FormatImage( (byte) _recList.Count, encrypt, i2cAddress, 0x0020, 0x07 );
+                ret = _bootloader.FormatImage( (byte) _recList.Count, entryPoint, i2cAddress, 0x0020, 0x07 );
 
                 Thread.Sleep(100);
                 // This status read refreshes the device state only; its result is not checked and
@@ -157,7 +157,7 @@ namespace Lanrilin.Bootloader
 
                                 // Validate image
                                 ReportStatus( "Validating...\r\n", true );
-                                if (!Validate(_recList, encrypt, i2cAddress, 0x0020, 0x07))
+                                if (!Validate(_recList, entryPoint, i2cAddress, 0x0020, 0x07))
                                 {
                                     retVal = false;
                                     ReportStatus( "Failure: validating\r\n", false );
@@ -205,11 +205,11 @@ namespace Lanrilin.Bootloader
         
         private uint ParseHexFile(string path, out List<HexFileRecord> records)
         {
-            HexFileParser pHex = new HexFileParser(path);
-            pHex.Parse() ;
-            records = pHex.recList;
+            HexFileParser hexParser = new HexFileParser(path);
+            hexParser.Parse() ;
+            records = hexParser.recList;
             // Throws if the file yields no records or the first buffer holds fewer than 8 bytes.
-            return BitConverter.ToUInt32(pHex.recList[0].buf.ToArray(),4);
+            return BitConverter.ToUInt32(hexParser.recList[0].buf.ToArray(),4);
         }
 
         /// <summary>
