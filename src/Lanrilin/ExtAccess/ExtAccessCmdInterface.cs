@@ -15,13 +15,13 @@ namespace Lanrilin.ExtAccess
     /// </summary>
     public class ExtAccessCmdInterface: CmdInterface
     {
-        internal static byte[] ExtAccessHeaderID = { (byte)0xA7, (byte)0x76, (byte)0xBA, (byte)0xE2 };
+        internal static byte[] ExtAccessHeaderID = { 0xA7, 0x76, 0xBA, 0xE2 };
         /// <summary>
         /// The setter is empty, so the header stays fixed no matter what is assigned.
         /// </summary>
         public override byte[] HeaderID { get { return ExtAccessHeaderID; } set { } }
 
-        internal static byte[] ExtAccessFooterID = { (byte)0x7A, (byte)0x67, (byte)0xAB, (byte)0x2E };
+        internal static byte[] ExtAccessFooterID = { 0x7A, 0x67, 0xAB, 0x2E };
         public override byte[] FooterID { get { return ExtAccessFooterID; } set { } }
 
         internal enum Commands : byte
