@@ -41,7 +41,7 @@ namespace Lanrilin.ExtAccess
             while ((NbOfTries--) > 0)
             {
                 bool bReadSucceeded = memAccess.ReadMemory(
-                        0x20000824, // SYSINFO_ISBIGENDIAN_ADDRESS
+                        ExtAccessAddress.Configuration.SysInfo.RO_NonPersist.IsBigEndian,
                         (ushort)dataLength,
                         data);
                 if (true == bReadSucceeded)
