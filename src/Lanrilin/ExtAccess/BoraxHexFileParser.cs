@@ -99,7 +99,7 @@ namespace Lanrilin.ExtAccess
         /// </summary>
         static byte[] GetSpecificConfigBytes(uint extAccessAddress, ByteOrder byteOrder, List<byte> roConfigBytes)
         {
-            int numReadOnlyConfigEntries = 20;
+            int configDataOffset = 20;
             byte[] extAccessAddressBytes = Endianizer.ByteArrayFromEndianValueType(extAccessAddress, byteOrder);
             int[] indexes = roConfigBytes.GetIndexesOfPattern(extAccessAddressBytes);
             if (indexes.Length == 0)
@@ -111,13 +111,13 @@ namespace Lanrilin.ExtAccess
             // Length is located directly after the address
             int idx = idxExtAccessAddress + 4;
             ushort configLen = Endianizer.EndianValueTypeFromByteArray<ushort>(roConfigBytes.ToArray(), ref idx, byteOrder);
-            if (idxExtAccessAddress + numReadOnlyConfigEntries + configLen > roConfigBytes.Count)
+            if (idxExtAccessAddress + configDataOffset + configLen > roConfigBytes.Count)
             {
                 return null;
             }
             // The payload begins a fixed 20 bytes past the address, while the length is read at
             // offset 4.
-            List<byte> outConfigBytes = roConfigBytes.GetRange(idxExtAccessAddress + numReadOnlyConfigEntries, configLen);
+            List<byte> outConfigBytes = roConfigBytes.GetRange(idxExtAccessAddress + configDataOffset, configLen);
             return outConfigBytes.ToArray();
 
         }
