@@ -86,7 +86,7 @@ namespace Lanrilin.Bootloader
         /// are logged and dropped, so a late reply to an earlier command cannot be taken for this
         /// one. The loop polls without sleeping until the timeout.
         /// </summary>
-        private bool WaitForAnyMeasResponse(byte TransactionID, uint msTimeout,
+        private bool WaitForBootloaderResponse(byte TransactionID, uint msTimeout,
             out CmdInterface.CmdRespPacket RespPacket)
         {
             bool gotResp = false;
@@ -144,7 +144,7 @@ namespace Lanrilin.Bootloader
         {
             if (_byteIO.SendBytes(byteArray))
             {
-                if (WaitForAnyMeasResponse(TransactionID, ResponseTimeoutms, out respPacket) &&
+                if (WaitForBootloaderResponse(TransactionID, ResponseTimeoutms, out respPacket) &&
                     respPacket.CmdResp == (byte)BoraxBootloaderCmdInterface.Responses.SUCCESS)
                 {
                     return true;
