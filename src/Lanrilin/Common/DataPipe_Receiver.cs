@@ -90,7 +90,7 @@ namespace Lanrilin.Common
             {// Multicast Socket setting
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
-                ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
+                ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, ReceiverInfo.TargetPort);
                 try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
                 catch { ReceiverSocket.Close(); throw; }
 
@@ -109,7 +109,7 @@ namespace Lanrilin.Common
             {// Unicast Socket setting
                 ReceiverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
 
-                ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, (int)ReceiverInfo.TargetPort);
+                ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, ReceiverInfo.TargetPort);
                 try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
                 catch { ReceiverSocket.Close(); throw; }
             }
