@@ -42,9 +42,7 @@ namespace Views
                 }
             }
 
-            var str2 = str.Substring(index);
-
-            return int.Parse(str2);
+            return int.Parse(str.Substring(index));
         }
     }
 }
