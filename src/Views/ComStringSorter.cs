@@ -18,10 +18,10 @@ namespace Views
                 int port1number = GetNumber(port1);
                 int port2number = GetNumber(port2);
 
-                // Non-string pairs compare equal and keep no defined order.
                 return port1number - port2number;
             }
 
+            // Non-string pairs compare equal and keep no defined order.
             return 0;
         }
 
