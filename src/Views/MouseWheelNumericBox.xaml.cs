@@ -16,11 +16,11 @@ namespace Views
     /// </summary>
     public partial class MouseWheelNumericBox : System.Windows.Controls.Border
     {
+        private ElectrodeStateViewModel _vm;
         /// <summary>
         /// Position of SelectedState within SupportedStates; kept in step so each wheel notch moves
         /// exactly one entry from the value shown.
         /// </summary>
-        private ElectrodeStateViewModel _vm;
         private int _stateIndex;
 
         public event EventHandler MouseWheelHit;
