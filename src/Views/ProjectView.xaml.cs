@@ -61,15 +61,15 @@ namespace Views
 
         private void OnGroupSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            DataGrid box = sender as DataGrid;
-            if (box != null)
+            DataGrid grid = sender as DataGrid;
+            if (grid != null)
             {
-                if (box.ItemsSource is ObservableCollection<GroupInfoViewModel>)
+                if (grid.ItemsSource is ObservableCollection<GroupInfoViewModel>)
                 {
-                    if (box.SelectedItems.Count == 1)
+                    if (grid.SelectedItems.Count == 1)
                     {
                         // The case when we select a single group item
-                        groupInfoDetailedView.DataContext = box.SelectedItems[0];
+                        groupInfoDetailedView.DataContext = grid.SelectedItems[0];
                     }
                     else
                     {
@@ -115,18 +115,18 @@ namespace Views
 
         private void OnMeasSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            DataGrid box = sender as DataGrid;
-            if (box != null)
+            DataGrid grid = sender as DataGrid;
+            if (grid != null)
             {
                 // Focusing the grid moves focus out of the detail view before its DataContext is
                 // swapped.
-                box.Focus();
-                if (box.ItemsSource is ObservableCollection<MeasInfoViewModel>)
+                grid.Focus();
+                if (grid.ItemsSource is ObservableCollection<MeasInfoViewModel>)
                 {
-                    if (box.SelectedItems.Count == 1)
+                    if (grid.SelectedItems.Count == 1)
                     {
                         // The case when we select a single measurement item at a time
-                        measInfoDetailedView.DataContext = box.SelectedItems[0];
+                        measInfoDetailedView.DataContext = grid.SelectedItems[0];
                     }
                     else
                     {
