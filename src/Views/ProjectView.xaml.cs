@@ -52,7 +52,7 @@ namespace Views
         /// Reused argument buffer for MethodInfo.Invoke in the property fan-out, so a new array is
         /// not allocated per row.
         /// </summary>
-        private object[] _objArray = new object[1];
+        private object[] _setterArgs = new object[1];
 
         public ProjectView()
         {
@@ -340,17 +340,17 @@ namespace Views
 
             // Only properties with a public setter are copied to the rows.
             PropertyInfo propInfo = sender.GetType().GetProperty(e.PropertyName);
-            MethodInfo info = propInfo.GetSetMethod(false);
-            if (info != null)
+            MethodInfo setter = propInfo.GetSetMethod(false);
+            if (setter != null)
             {
                 foreach (var item in MeasInfoDataGrid.SelectedItems)
                 {
                     if (item is MeasInfoViewModel vm)
                     {
-                        _objArray[0] = propInfo.GetValue(sender);
-                        if (_objArray[0] != null && !_objArray[0].Equals(propInfo.GetValue(vm)))
+                        _setterArgs[0] = propInfo.GetValue(sender);
+                        if (_setterArgs[0] != null && !_setterArgs[0].Equals(propInfo.GetValue(vm)))
                         {
-                            info.Invoke(vm, _objArray);
+                            setter.Invoke(vm, _setterArgs);
                         }
                     }
                 }
