@@ -220,8 +220,8 @@ namespace Lanrilin.Common.WPF.ViewModels
                 if (fileName != null && fileName != string.Empty)
                 {
                     _fileSearchPath = fileName;
-                    ProjectFile pf = new ProjectFile { FullPath = fileName, FileName = _fileIO.GetFileName(fileName) };
-                    LoadProjectFile(pf);
+                    ProjectFile projectFile = new ProjectFile { FullPath = fileName, FileName = _fileIO.GetFileName(fileName) };
+                    LoadProjectFile(projectFile);
                 }
             }
         }
