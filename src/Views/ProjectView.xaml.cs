@@ -52,7 +52,7 @@ namespace Views
         /// Reused argument buffer for MethodInfo.Invoke in the property fan-out, so a new array is
         /// not allocated per row.
         /// </summary>
-        private object[] _objArray = new object[1];
+        private object[] _setterArgs = new object[1];
 
         public ProjectView()
         {
@@ -61,15 +61,15 @@ namespace Views
 
         private void OnGroupSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            DataGrid box = sender as DataGrid;
-            if (box != null)
+            DataGrid grid = sender as DataGrid;
+            if (grid != null)
             {
-                if (box.ItemsSource is ObservableCollection<GroupInfoViewModel>)
+                if (grid.ItemsSource is ObservableCollection<GroupInfoViewModel>)
                 {
-                    if (box.SelectedItems.Count == 1)
+                    if (grid.SelectedItems.Count == 1)
                     {
                         // The case when we select a single group item
-                        groupInfoDetailedView.DataContext = box.SelectedItems[0];
+                        groupInfoDetailedView.DataContext = grid.SelectedItems[0];
                     }
                     else
                     {
@@ -115,18 +115,18 @@ namespace Views
 
         private void OnMeasSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            DataGrid box = sender as DataGrid;
-            if (box != null)
+            DataGrid grid = sender as DataGrid;
+            if (grid != null)
             {
                 // Focusing the grid moves focus out of the detail view before its DataContext is
                 // swapped.
-                box.Focus();
-                if (box.ItemsSource is ObservableCollection<MeasInfoViewModel>)
+                grid.Focus();
+                if (grid.ItemsSource is ObservableCollection<MeasInfoViewModel>)
                 {
-                    if (box.SelectedItems.Count == 1)
+                    if (grid.SelectedItems.Count == 1)
                     {
                         // The case when we select a single measurement item at a time
-                        measInfoDetailedView.DataContext = box.SelectedItems[0];
+                        measInfoDetailedView.DataContext = grid.SelectedItems[0];
                     }
                     else
                     {
@@ -340,17 +340,17 @@ namespace Views
 
             // Only properties with a public setter are copied to the rows.
             PropertyInfo propInfo = sender.GetType().GetProperty(e.PropertyName);
-            MethodInfo info = propInfo.GetSetMethod(false);
-            if (info != null)
+            MethodInfo setter = propInfo.GetSetMethod(false);
+            if (setter != null)
             {
                 foreach (var item in MeasInfoDataGrid.SelectedItems)
                 {
                     if (item is MeasInfoViewModel vm)
                     {
-                        _objArray[0] = propInfo.GetValue(sender);
-                        if (_objArray[0] != null && !_objArray[0].Equals(propInfo.GetValue(vm)))
+                        _setterArgs[0] = propInfo.GetValue(sender);
+                        if (_setterArgs[0] != null && !_setterArgs[0].Equals(propInfo.GetValue(vm)))
                         {
-                            info.Invoke(vm, _objArray);
+                            setter.Invoke(vm, _setterArgs);
                         }
                     }
                 }
