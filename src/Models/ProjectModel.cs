@@ -34,8 +34,7 @@ namespace Models
                 return;
             }
 
-            // The cast makes the null test use AnyMeasType's operators.
-            if ((AnyMeasType) projectToCopy.GlobalInfo != null)
+            if (projectToCopy.GlobalInfo != null)
             {
                 GlobalInfo = projectToCopy.GlobalInfo.Copy();
             }
@@ -65,8 +64,7 @@ namespace Models
             List<Tuple<ushort, AnyMeasType>> newValues = null;
             var oldConfigCopy = new ProjectModel(oldConfig);
 
-            // Both sides are cast so the comparison uses AnyMeasType's != operator.
-            if ((AnyMeasType) GlobalInfo != (AnyMeasType) oldConfigCopy.GlobalInfo)
+            if (GlobalInfo != oldConfigCopy.GlobalInfo)
             {
                 newValues = new List<Tuple<ushort, AnyMeasType>> { new Tuple<ushort, AnyMeasType>(0, GlobalInfo.Copy()) };
             }
@@ -74,7 +72,7 @@ namespace Models
             // Only current groups are checked, so groups missing from this model produce no entry.
             for (ushort i = 0; i < GroupInfoList.Count; ++i)
             {
-                if (i >= oldConfigCopy.GroupInfoList.Count || (AnyMeasType) oldConfigCopy.GroupInfoList[i] != GroupInfoList[i])
+                if (i >= oldConfigCopy.GroupInfoList.Count || oldConfigCopy.GroupInfoList[i] != GroupInfoList[i])
                 {
                     if (newValues == null)
                     {
@@ -100,7 +98,7 @@ namespace Models
                     // stops running.
                     newValues.Add(new Tuple<ushort, AnyMeasType>(i, new Lanrilin.AnyMeas.MinozaCustomMeas.AnyMeasInfo_MinozaCustomMeas { Enable = false }));
                 }
-                else if (i >= oldConfigCopy.MeasInfoList.Count || (AnyMeasType) oldConfigCopy.MeasInfoList[i] != MeasInfoList[i])
+                else if (i >= oldConfigCopy.MeasInfoList.Count || oldConfigCopy.MeasInfoList[i] != MeasInfoList[i])
                 {
                     if (newValues == null)
                     {
