@@ -40,16 +40,16 @@ namespace Models
             }
             if (projectToCopy.GroupInfoList != null)
             {
-                foreach (var i in projectToCopy.GroupInfoList)
+                foreach (var groupInfo in projectToCopy.GroupInfoList)
                 {
-                    GroupInfoList.Add(i.Copy());
+                    GroupInfoList.Add(groupInfo.Copy());
                 }
             }
             if (projectToCopy.MeasInfoList != null)
             {
-                foreach (var i in projectToCopy.MeasInfoList)
+                foreach (var measInfo in projectToCopy.MeasInfoList)
                 {
-                    MeasInfoList.Add(i.Copy());
+                    MeasInfoList.Add(measInfo.Copy());
                 }
             }
         }
