@@ -29,9 +29,9 @@ namespace TouchTools3
         {
             _log.Targets.Add(new ConsoleTarget(LogLevels.All));
             // The log file sits beside the per-user config file, so each user gets their own log.
-            string dir = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
-            var LogPath = Path.GetDirectoryName(dir) + Path.DirectorySeparatorChar.ToString() + "Log.txt";
-            _log.Targets.Add(new FileTarget(LogPath, LogLevels.Error));
+            string configFilePath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
+            var logPath = Path.GetDirectoryName(configFilePath) + Path.DirectorySeparatorChar.ToString() + "Log.txt";
+            _log.Targets.Add(new FileTarget(logPath, LogLevels.Error));
             
             InitializeComponent();
             var fileIO = new WindowsFileIO();
