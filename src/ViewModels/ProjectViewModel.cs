@@ -23,7 +23,7 @@ namespace ViewModels
         private byte _MaxNumFrames;
         private GlobalInfoViewModel _GlobalInfoViewModel;
 
-        private ObservableCollection<GroupInfoViewModel> _FrameInfoViewModels = new ObservableCollection<GroupInfoViewModel>();
+        private ObservableCollection<GroupInfoViewModel> _GroupInfoViewModels = new ObservableCollection<GroupInfoViewModel>();
         private ObservableCollection<MeasInfoViewModel> _MeasInfoViewModels = new ObservableCollection<MeasInfoViewModel>();
 
         private int _SelectedGroupInfoIndex;
@@ -192,10 +192,10 @@ namespace ViewModels
 
         public ObservableCollection<GroupInfoViewModel> GroupInfoViewModels
         {
-            get { return _FrameInfoViewModels; }
+            get { return _GroupInfoViewModels; }
             set
             {
-                _FrameInfoViewModels = value;
+                _GroupInfoViewModels = value;
                 OnPropertyChanged("GroupInfoViewModels");
             }
         }
