@@ -72,13 +72,13 @@ namespace ViewModels
                 }
 
                 // Index counts from 0 in list order; a byte index wraps after 255 groups.
-                byte frameIndex = 0;
-                foreach (var frameInfo_MinozaCustomMeas in _project.GroupInfoList)
+                byte groupIndex = 0;
+                foreach (var groupInfoEntry in _project.GroupInfoList)
                 {
-                    var groupInfo = frameInfo_MinozaCustomMeas;
+                    var groupInfo = groupInfoEntry;
                     GroupInfoViewModels.Add(new GroupInfoViewModel(ref groupInfo, SystemData)
                     {
-                        Index = frameIndex++
+                        Index = groupIndex++
                     });
 
                     GroupInfoViewModels.Last().ConfigChanged += OnMeasConfigChanged;
@@ -92,9 +92,9 @@ namespace ViewModels
                     _project.MeasInfoList.Add(new AnyMeasInfo_MinozaCustomMeas());
                 }
 
-                foreach (var anyMeasInfo_MinozaCustomMeas in _project.MeasInfoList)
+                foreach (var measInfoEntry in _project.MeasInfoList)
                 {
-                    var measInfo = anyMeasInfo_MinozaCustomMeas;
+                    var measInfo = measInfoEntry;
                     this.MeasInfoViewModels.Add(new MeasInfoViewModel(ref measInfo, SystemData));
 
                     this.MeasInfoViewModels.Last().ConfigChanged += OnMeasConfigChanged;
