@@ -52,7 +52,7 @@ namespace ViewModels
                     _project.GlobalInfo = new AnyMeasGlobalInfo_MinozaCustomMeas();
                 }
 
-                var globalInfo = _project.GlobalInfo as AnyMeasGlobalInfo_MinozaCustomMeas;
+                var globalInfo = _project.GlobalInfo;
                 this.GlobalInfoViewModel = new GlobalInfoViewModel(ref globalInfo, SystemData);
                 this.GlobalInfoViewModel.ConfigChanged += OnMeasConfigChanged;
 
