@@ -21,8 +21,7 @@ namespace ViewModels
 
             int maxVisibleRowCntPerMeas = 16;
             // The grid has 16 slots per measurement; for example 3 headers give 48 slots, 0 to 47.
-            // The "* +" is just multiplication by a unary plus.
-            for (int i = 0; i < maxVisibleRowCntPerMeas * + measCnt; i++)
+            for (int i = 0; i < maxVisibleRowCntPerMeas * measCnt; i++)
             {
                 _MappedDataPoints.Add(null);
             }
