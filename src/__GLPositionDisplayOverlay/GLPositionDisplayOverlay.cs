@@ -40,7 +40,7 @@ namespace __GLPositionDisplayOverlay
             public bool bShowReticleRing;                                   // if true, the ring will be drawn
             public bool bShowReticleCrosshair;
             public bool bShowReticleZIndicator;
-            public Color ReticleColor;                            // reticle LineMulticolor
+            public Color ReticleColor;                            // reticle color
             public ReticleSizingDimension ReticleSizeDimension;             // sets the reticle to be dependend on volume width or height.
             public double ReticleRingSizeRatio;                             // sizing of reticle parts relative to volume size of the depending dimension
             public double ReticleLineSizeRatio;
@@ -48,7 +48,7 @@ namespace __GLPositionDisplayOverlay
 
             // text for HUD
             public string Text;                                             // If NULL, no text
-            public Color TextColor;                               // text LineMulticolor
+            public Color TextColor;                               // text color
             public int TextHeight;
 
             // dots
