@@ -331,8 +331,6 @@ namespace __GLPositionDisplayOverlay
             {
                 gl.Disable (OpenGL.GL_LIGHTING);
 
-                double Width1 = VolumeWidth;
-                double Height1 = VolumeHeight;
                 lock (PositionInfoListLock)
                 {
                     gl.PushMatrix ();
@@ -360,7 +358,7 @@ namespace __GLPositionDisplayOverlay
                                 if (p1.bShowDots || GLPositionDisplayOverlayConfig1.bShowAllPoints)
                                 {
                                     gl.Color (p1.DotColor.R / 255.0f, p1.DotColor.G / 255.0f, p1.DotColor.B / 255.0f, p1.DotColor.A / 255.0f);
-                                    gl.Vertex(p1.NormalizedPosition.X * Width1, p1.NormalizedPosition.Y * Height1, p1.NormalizedPosition.Z * VolumeDepth);
+                                    gl.Vertex(p1.NormalizedPosition.X * VolumeWidth, p1.NormalizedPosition.Y * VolumeHeight, p1.NormalizedPosition.Z * VolumeDepth);
                                 }
                             }
                         }
@@ -390,9 +388,9 @@ namespace __GLPositionDisplayOverlay
                                     if (p1.bLinesPersist || j == PositionInfoList[i].Count()-1)
                                     {
                                         gl.Color (p1.LinePositionColor.R / 255.0f, p1.LinePositionColor.G / 255.0f, p1.LinePositionColor.B / 255.0f, p1.LinePositionColor.A / 255.0f);
-                                        gl.Vertex(p1.NormalizedPosition.X * Width1, p1.NormalizedPosition.Y * Height1, p1.NormalizedPosition.Z * VolumeDepth);
+                                        gl.Vertex(p1.NormalizedPosition.X * VolumeWidth, p1.NormalizedPosition.Y * VolumeHeight, p1.NormalizedPosition.Z * VolumeDepth);
                                         gl.Color (p1.LineEndPositionColor.R / 255.0f, p1.LineEndPositionColor.G / 255.0f, p1.LineEndPositionColor.B / 255.0f, p1.LineEndPositionColor.A / 255.0f);
-                                        gl.Vertex(p1.NormalizedLineEndPosition.X * Width1, p1.NormalizedLineEndPosition.Y * Height1, p1.NormalizedLineEndPosition.Z * VolumeDepth);
+                                        gl.Vertex(p1.NormalizedLineEndPosition.X * VolumeWidth, p1.NormalizedLineEndPosition.Y * VolumeHeight, p1.NormalizedLineEndPosition.Z * VolumeDepth);
                                     }
                                 }
                             }
@@ -416,19 +414,19 @@ namespace __GLPositionDisplayOverlay
                                 if (p.bShowReticleRing)
                                 {
                                     gl.PushMatrix();
-                                    gl.Translate(p.NormalizedPosition.X * Width1, p.NormalizedPosition.Y * Height1, p.NormalizedPosition.Z * VolumeDepth);
+                                    gl.Translate(p.NormalizedPosition.X * VolumeWidth, p.NormalizedPosition.Y * VolumeHeight, p.NormalizedPosition.Z * VolumeDepth);
                                     if (p.bReticleRingFill)
                                     {
                                         // Ring radius is the ratio times the chosen dimension,
                                         // drawn with 60 sides. For example, 0.02 with a width of
                                         // 500 gives a radius of 10.
                                         GLRegularPolygon.DrawRegularPolygonFill (gl, (float) p.ReticleRingSizeRatio * 
-                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) Width1 : (float) Height1), 60);
+                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) VolumeWidth : (float) VolumeHeight), 60);
                                     }
                                     else
                                     {
                                         GLRegularPolygon.DrawRegularPolygonOutline (gl, (float) p.ReticleRingSizeRatio * 
-                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) Width1 : (float) Height1), 60);
+                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) VolumeWidth : (float) VolumeHeight), 60);
                                     }
                                     gl.PopMatrix();
                                 }
@@ -440,21 +438,21 @@ namespace __GLPositionDisplayOverlay
                                     // dimension on either side of the position. For example, 0.03
                                     // with a width of 500 gives arms of 15 in each direction, so
                                     // 30 end to end.
-                                    gl.Vertex(p.NormalizedPosition.X * Width1 - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1),
-                                        p.NormalizedPosition.Y * Height1,
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight),
+                                        p.NormalizedPosition.Y * VolumeHeight,
                                         p.NormalizedPosition.Z * VolumeDepth);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1 + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1),
-                                        p.NormalizedPosition.Y * Height1,
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight),
+                                        p.NormalizedPosition.Y * VolumeHeight,
                                         p.NormalizedPosition.Z * VolumeDepth);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, 
-                                        p.NormalizedPosition.Y * Height1 - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1), 
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, 
+                                        p.NormalizedPosition.Y * VolumeHeight - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight), 
                                         p.NormalizedPosition.Z * VolumeDepth);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, 
-                                        p.NormalizedPosition.Y * Height1 + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1), 
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, 
+                                        p.NormalizedPosition.Y * VolumeHeight + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight), 
                                         p.NormalizedPosition.Z * VolumeDepth);
 
                                     gl.End();
@@ -463,10 +461,10 @@ namespace __GLPositionDisplayOverlay
                                 if (p.bShowReticleZIndicator)
                                 {
                                     gl.Begin(OpenGL.GL_LINES);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, p.NormalizedPosition.Y * Height1, p.NormalizedPosition.Z * VolumeDepth);
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, p.NormalizedPosition.Y * VolumeHeight, p.NormalizedPosition.Z * VolumeDepth);
                                     // The Z indicator drops a line from the position straight down
                                     // to the Z = 0 plane.
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, p.NormalizedPosition.Y * Height1, 0 * VolumeDepth);
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, p.NormalizedPosition.Y * VolumeHeight, 0 * VolumeDepth);
                                     gl.End();
                                 }
                             }
@@ -563,7 +561,7 @@ namespace __GLPositionDisplayOverlay
 
                                         gl.Normal(v);
                                         gl.Color(p1.QuadPositionColors[v1_1].R / 255.0f, p1.QuadPositionColors[v1_1].G / 255.0f, p1.QuadPositionColors[v1_1].B / 255.0f, p1.QuadPositionColors[v1_1].A / 255.0f);
-                                        gl.Vertex(p1.NormalizedQuadPositions[v1_1].X * Width1, p1.NormalizedQuadPositions[v1_1].Y * Height1, p1.NormalizedQuadPositions[v1_1].Z * VolumeDepth);
+                                        gl.Vertex(p1.NormalizedQuadPositions[v1_1].X * VolumeWidth, p1.NormalizedQuadPositions[v1_1].Y * VolumeHeight, p1.NormalizedQuadPositions[v1_1].Z * VolumeDepth);
                                     }
                                 }
                             }
@@ -618,13 +616,13 @@ namespace __GLPositionDisplayOverlay
                         gl.Vertex(0, 0, 0);
                         if (ReferencePlaneTexture != null)
                             gl.TexCoord (TextureLocXMax, TextureLocYMax);
-                        gl.Vertex (Width1, 0, 0);
+                        gl.Vertex (VolumeWidth, 0, 0);
                         if (ReferencePlaneTexture != null)
                             gl.TexCoord (TextureLocXMax, TextureLocY);
-                        gl.Vertex (Width1, Height1, 0);
+                        gl.Vertex (VolumeWidth, VolumeHeight, 0);
                         if (ReferencePlaneTexture != null)
                             gl.TexCoord (TextureLocX, TextureLocY);
-                        gl.Vertex (0, Height1, 0);
+                        gl.Vertex (0, VolumeHeight, 0);
 
 
                         gl.End();
@@ -644,9 +642,9 @@ namespace __GLPositionDisplayOverlay
                                       1.0f);
                             gl.Begin(OpenGL.GL_LINE_LOOP);
                             gl.Vertex(0 - lw, 0 - lw, 0);
-                            gl.Vertex(Width1 + lw, 0 - lw, 0);
-                            gl.Vertex(Width1 + lw, Height1 + lw, 0);
-                            gl.Vertex(0 - lw, Height1 + lw, 0);
+                            gl.Vertex(VolumeWidth + lw, 0 - lw, 0);
+                            gl.Vertex(VolumeWidth + lw, VolumeHeight + lw, 0);
+                            gl.Vertex(0 - lw, VolumeHeight + lw, 0);
                             gl.End();
                         }
                     }
