@@ -475,7 +475,7 @@ namespace __GLPositionDisplayOverlay
                     if (GLPositionDisplayOverlayConfig1.bShowQuads)
                     {
                         gl.PolygonMode (OpenGL.GL_FRONT_AND_BACK, OpenGL.GL_FILL);
-                        double [] SurfaceNormal1 = new double [3];
+                        double [] SurfaceNormal = new double [3];
                         bool bSmoothEdges = true;
 
                         gl.Enable (OpenGL.GL_LIGHTING);
@@ -527,11 +527,11 @@ namespace __GLPositionDisplayOverlay
                                 {
                                     Point3D V1 = p1.NormalizedQuadPositions[1] - p1.NormalizedQuadPositions[0];
                                     Point3D V2 = p1.NormalizedQuadPositions[3] - p1.NormalizedQuadPositions[0];
-                                    SurfaceNormal1[0] = (V1.Y * V2.Z) - (V1.Z * V2.Y);
-                                    SurfaceNormal1[1] = (V1.Z * V2.X) - (V1.X * V2.Z);
-                                    SurfaceNormal1[2] = (V1.X * V2.Y) - (V1.Y * V2.X);
-                                    SurfaceNormal1[0] = -SurfaceNormal1[0]; SurfaceNormal1[1] = -SurfaceNormal1[1]; SurfaceNormal1[2] = -SurfaceNormal1[2];
-                                    ReduceToUnit(ref SurfaceNormal1);
+                                    SurfaceNormal[0] = (V1.Y * V2.Z) - (V1.Z * V2.Y);
+                                    SurfaceNormal[1] = (V1.Z * V2.X) - (V1.X * V2.Z);
+                                    SurfaceNormal[2] = (V1.X * V2.Y) - (V1.Y * V2.X);
+                                    SurfaceNormal[0] = -SurfaceNormal[0]; SurfaceNormal[1] = -SurfaceNormal[1]; SurfaceNormal[2] = -SurfaceNormal[2];
+                                    ReduceToUnit(ref SurfaceNormal);
 
                                     // Quads
                                     double[] v = new double [3];
@@ -539,29 +539,29 @@ namespace __GLPositionDisplayOverlay
                                     // hidden unless bShowAllQuads is set.
                                     if (!p1.bQuadPersists)
                                         p1.bShowQuad = false;
-                                    for (int v1_1 = 0; v1_1 < 4; v1_1++)
+                                    for (int Corner = 0; Corner < 4; Corner++)
                                     {
                                         // Vertices 1 and 2 are blended with the previous quad's
                                         // normal, and vertices 0 and 3 with the next quad's. This
                                         // assumes vertices 1 and 2 form the edge shared with the
                                         // previous quad.
-                                        if (v1_1 == 1 || v1_1 == 2)
+                                        if (Corner == 1 || Corner == 2)
                                         {
-                                            v[0] = SurfaceNormal1[0] + v1[0]; v[1] = SurfaceNormal1[1] + v1[1]; v[2] = SurfaceNormal1[2] + v1[2];
+                                            v[0] = SurfaceNormal[0] + v1[0]; v[1] = SurfaceNormal[1] + v1[1]; v[2] = SurfaceNormal[2] + v1[2];
                                         }
-                                        else if (v1_1 == 0 || v1_1 == 3)
+                                        else if (Corner == 0 || Corner == 3)
                                         {
-                                            v[0] = SurfaceNormal1[0] + v2[0]; v[1] = SurfaceNormal1[1] + v2[1]; v[2] = SurfaceNormal1[2] + v2[2];
+                                            v[0] = SurfaceNormal[0] + v2[0]; v[1] = SurfaceNormal[1] + v2[1]; v[2] = SurfaceNormal[2] + v2[2];
                                         }
                                         else
                                         {
-                                            v[0] = SurfaceNormal1[0]; v[1] = SurfaceNormal1[1]; v[2] = SurfaceNormal1[2];
+                                            v[0] = SurfaceNormal[0]; v[1] = SurfaceNormal[1]; v[2] = SurfaceNormal[2];
                                         }
                                         ReduceToUnit(ref v);
 
                                         gl.Normal(v);
-                                        gl.Color(p1.QuadPositionColors[v1_1].R / 255.0f, p1.QuadPositionColors[v1_1].G / 255.0f, p1.QuadPositionColors[v1_1].B / 255.0f, p1.QuadPositionColors[v1_1].A / 255.0f);
-                                        gl.Vertex(p1.NormalizedQuadPositions[v1_1].X * VolumeWidth, p1.NormalizedQuadPositions[v1_1].Y * VolumeHeight, p1.NormalizedQuadPositions[v1_1].Z * VolumeDepth);
+                                        gl.Color(p1.QuadPositionColors[Corner].R / 255.0f, p1.QuadPositionColors[Corner].G / 255.0f, p1.QuadPositionColors[Corner].B / 255.0f, p1.QuadPositionColors[Corner].A / 255.0f);
+                                        gl.Vertex(p1.NormalizedQuadPositions[Corner].X * VolumeWidth, p1.NormalizedQuadPositions[Corner].Y * VolumeHeight, p1.NormalizedQuadPositions[Corner].Z * VolumeDepth);
                                     }
                                 }
                             }
@@ -663,14 +663,14 @@ namespace __GLPositionDisplayOverlay
         /// </summary>
         private void ReduceToUnit (ref double[] vector)
         {
-            double length1 = (double) Math.Sqrt (vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
+            double length = (double) Math.Sqrt (vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
 
-            if (length1 == 0.0f)
-                length1 = 1.0f;
+            if (length == 0.0f)
+                length = 1.0f;
             
-            vector [0] = vector [0] / length1;
-            vector [1] = vector [1] / length1;
-            vector [2] = vector [2] / length1;
+            vector [0] = vector [0] / length;
+            vector [1] = vector [1] / length;
+            vector [2] = vector [2] / length;
         }
         
         /// <summary>
@@ -686,9 +686,9 @@ namespace __GLPositionDisplayOverlay
                 PositionInfoIn.NormalizedLineEndPosition.X = 1.0 - PositionInfoIn.NormalizedLineEndPosition.X;
 
                 // Flip quads
-                for (int p1 = 0; p1 < 4; p1++)
+                for (int c = 0; c < 4; c++)
                 {
-                    PositionInfoIn.NormalizedQuadPositions[p1].X = 1.0 - PositionInfoIn.NormalizedQuadPositions[p1].X;
+                    PositionInfoIn.NormalizedQuadPositions[c].X = 1.0 - PositionInfoIn.NormalizedQuadPositions[c].X;
                 }
             }
 
@@ -698,9 +698,9 @@ namespace __GLPositionDisplayOverlay
                 PositionInfoIn.NormalizedLineEndPosition.Y = 1.0 - PositionInfoIn.NormalizedLineEndPosition.Y;
                 
                 // Flip quads
-                for (int p1 = 0; p1 < 4; p1++)
+                for (int c = 0; c < 4; c++)
                 {
-                    PositionInfoIn.NormalizedQuadPositions[p1].Y = 1.0 - PositionInfoIn.NormalizedQuadPositions[p1].Y;
+                    PositionInfoIn.NormalizedQuadPositions[c].Y = 1.0 - PositionInfoIn.NormalizedQuadPositions[c].Y;
                 }
             }
 
@@ -710,9 +710,9 @@ namespace __GLPositionDisplayOverlay
                 PositionInfoIn.NormalizedLineEndPosition.Z = 1.0 - PositionInfoIn.NormalizedLineEndPosition.Z;
                 
                 // Flip quads
-                for (int p1 = 0; p1 < 4; p1++)
+                for (int c = 0; c < 4; c++)
                 {
-                    PositionInfoIn.NormalizedQuadPositions[p1].Z = 1.0 - PositionInfoIn.NormalizedQuadPositions[p1].Z;
+                    PositionInfoIn.NormalizedQuadPositions[c].Z = 1.0 - PositionInfoIn.NormalizedQuadPositions[c].Z;
                 }
             }
         }
