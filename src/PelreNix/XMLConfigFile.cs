@@ -19,7 +19,7 @@ namespace PelreNix
             try
             {
                 FStream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
-                LoadedConfig = (T)mySerializer.Deserialize((Stream)FStream);
+                LoadedConfig = (T)mySerializer.Deserialize(FStream);
             }
             catch
             {

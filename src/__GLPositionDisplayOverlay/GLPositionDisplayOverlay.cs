@@ -663,7 +663,7 @@ namespace __GLPositionDisplayOverlay
         /// </summary>
         private void ReduceToUnit (ref double[] vector)
         {
-            double length = (double) Math.Sqrt (vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
+            double length = Math.Sqrt (vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
 
             if (length == 0.0f)
                 length = 1.0f;

@@ -1847,7 +1847,7 @@ namespace Lanrilin.App.Datalyzer.Views
 
         private void ReduceToUnit(ref double[] vector)
         {
-            double length = (double)Math.Sqrt(vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
+            double length = Math.Sqrt(vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
 
             if (length == 0.0) length = 1.0;
 
