@@ -1653,7 +1653,7 @@ namespace Lanrilin.App.Datalyzer.Views
 
         private void DrawReferenceGridPlane(OpenGL openGL)
         {
-            uint BottomColor = 4294967295;
+            uint BottomColor = 0xFFFFFFFF;
             double XYOffset = 0;
 
             // Outline of the reference plane
