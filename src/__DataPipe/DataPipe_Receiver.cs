@@ -99,7 +99,7 @@ public class DataPipe_Receiver : IDisposable
 
             // For multicast the socket binds to any local address on the port, not to the group
             // address, and joins the group once it is bound.
-            ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, (int)ReceiverInfo.TargetPort);
+            ReceiverIPEndPoint = new IPEndPoint(IPAddress.Any, ReceiverInfo.TargetPort);
             try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
             catch { ReceiverSocket.Close(); throw; }
 
@@ -121,7 +121,7 @@ public class DataPipe_Receiver : IDisposable
 
             // For unicast the socket binds to the resolved local address, so the name must belong
             // to this host.
-            ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, (int)ReceiverInfo.TargetPort);
+            ReceiverIPEndPoint = new IPEndPoint(ReceiveAddress, ReceiverInfo.TargetPort);
             try { ReceiverSocket.Bind(ReceiverIPEndPoint); }
             catch { ReceiverSocket.Close(); throw; }
         }
