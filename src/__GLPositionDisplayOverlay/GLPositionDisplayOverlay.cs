@@ -40,7 +40,7 @@ namespace __GLPositionDisplayOverlay
             public bool bShowReticleRing;                                   // if true, the ring will be drawn
             public bool bShowReticleCrosshair;
             public bool bShowReticleZIndicator;
-            public Color ReticleColor;                            // reticle LineMulticolor
+            public Color ReticleColor;                            // reticle color
             public ReticleSizingDimension ReticleSizeDimension;             // sets the reticle to be dependend on volume width or height.
             public double ReticleRingSizeRatio;                             // sizing of reticle parts relative to volume size of the depending dimension
             public double ReticleLineSizeRatio;
@@ -48,7 +48,7 @@ namespace __GLPositionDisplayOverlay
 
             // text for HUD
             public string Text;                                             // If NULL, no text
-            public Color TextColor;                               // text LineMulticolor
+            public Color TextColor;                               // text color
             public int TextHeight;
 
             // dots
@@ -331,8 +331,6 @@ namespace __GLPositionDisplayOverlay
             {
                 gl.Disable (OpenGL.GL_LIGHTING);
 
-                double Width1 = VolumeWidth;
-                double Height1 = VolumeHeight;
                 lock (PositionInfoListLock)
                 {
                     gl.PushMatrix ();
@@ -360,7 +358,7 @@ namespace __GLPositionDisplayOverlay
                                 if (p1.bShowDots || GLPositionDisplayOverlayConfig1.bShowAllPoints)
                                 {
                                     gl.Color (p1.DotColor.R / 255.0f, p1.DotColor.G / 255.0f, p1.DotColor.B / 255.0f, p1.DotColor.A / 255.0f);
-                                    gl.Vertex(p1.NormalizedPosition.X * Width1, p1.NormalizedPosition.Y * Height1, p1.NormalizedPosition.Z * VolumeDepth);
+                                    gl.Vertex(p1.NormalizedPosition.X * VolumeWidth, p1.NormalizedPosition.Y * VolumeHeight, p1.NormalizedPosition.Z * VolumeDepth);
                                 }
                             }
                         }
@@ -390,9 +388,9 @@ namespace __GLPositionDisplayOverlay
                                     if (p1.bLinesPersist || j == PositionInfoList[i].Count()-1)
                                     {
                                         gl.Color (p1.LinePositionColor.R / 255.0f, p1.LinePositionColor.G / 255.0f, p1.LinePositionColor.B / 255.0f, p1.LinePositionColor.A / 255.0f);
-                                        gl.Vertex(p1.NormalizedPosition.X * Width1, p1.NormalizedPosition.Y * Height1, p1.NormalizedPosition.Z * VolumeDepth);
+                                        gl.Vertex(p1.NormalizedPosition.X * VolumeWidth, p1.NormalizedPosition.Y * VolumeHeight, p1.NormalizedPosition.Z * VolumeDepth);
                                         gl.Color (p1.LineEndPositionColor.R / 255.0f, p1.LineEndPositionColor.G / 255.0f, p1.LineEndPositionColor.B / 255.0f, p1.LineEndPositionColor.A / 255.0f);
-                                        gl.Vertex(p1.NormalizedLineEndPosition.X * Width1, p1.NormalizedLineEndPosition.Y * Height1, p1.NormalizedLineEndPosition.Z * VolumeDepth);
+                                        gl.Vertex(p1.NormalizedLineEndPosition.X * VolumeWidth, p1.NormalizedLineEndPosition.Y * VolumeHeight, p1.NormalizedLineEndPosition.Z * VolumeDepth);
                                     }
                                 }
                             }
@@ -416,19 +414,19 @@ namespace __GLPositionDisplayOverlay
                                 if (p.bShowReticleRing)
                                 {
                                     gl.PushMatrix();
-                                    gl.Translate(p.NormalizedPosition.X * Width1, p.NormalizedPosition.Y * Height1, p.NormalizedPosition.Z * VolumeDepth);
+                                    gl.Translate(p.NormalizedPosition.X * VolumeWidth, p.NormalizedPosition.Y * VolumeHeight, p.NormalizedPosition.Z * VolumeDepth);
                                     if (p.bReticleRingFill)
                                     {
                                         // Ring radius is the ratio times the chosen dimension,
                                         // drawn with 60 sides. For example, 0.02 with a width of
                                         // 500 gives a radius of 10.
                                         GLRegularPolygon.DrawRegularPolygonFill (gl, (float) p.ReticleRingSizeRatio * 
-                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) Width1 : (float) Height1), 60);
+                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) VolumeWidth : (float) VolumeHeight), 60);
                                     }
                                     else
                                     {
                                         GLRegularPolygon.DrawRegularPolygonOutline (gl, (float) p.ReticleRingSizeRatio * 
-                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) Width1 : (float) Height1), 60);
+                                                (p.ReticleSizeDimension == ReticleSizingDimension.Width ? (float) VolumeWidth : (float) VolumeHeight), 60);
                                     }
                                     gl.PopMatrix();
                                 }
@@ -440,21 +438,21 @@ namespace __GLPositionDisplayOverlay
                                     // dimension on either side of the position. For example, 0.03
                                     // with a width of 500 gives arms of 15 in each direction, so
                                     // 30 end to end.
-                                    gl.Vertex(p.NormalizedPosition.X * Width1 - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1),
-                                        p.NormalizedPosition.Y * Height1,
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight),
+                                        p.NormalizedPosition.Y * VolumeHeight,
                                         p.NormalizedPosition.Z * VolumeDepth);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1 + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1),
-                                        p.NormalizedPosition.Y * Height1,
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight),
+                                        p.NormalizedPosition.Y * VolumeHeight,
                                         p.NormalizedPosition.Z * VolumeDepth);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, 
-                                        p.NormalizedPosition.Y * Height1 - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1), 
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, 
+                                        p.NormalizedPosition.Y * VolumeHeight - (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight), 
                                         p.NormalizedPosition.Z * VolumeDepth);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, 
-                                        p.NormalizedPosition.Y * Height1 + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
-                                        (float) Width1 : (float) Height1), 
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, 
+                                        p.NormalizedPosition.Y * VolumeHeight + (float) p.ReticleLineSizeRatio * (p.ReticleSizeDimension == ReticleSizingDimension.Width ? 
+                                        (float) VolumeWidth : (float) VolumeHeight), 
                                         p.NormalizedPosition.Z * VolumeDepth);
 
                                     gl.End();
@@ -463,10 +461,10 @@ namespace __GLPositionDisplayOverlay
                                 if (p.bShowReticleZIndicator)
                                 {
                                     gl.Begin(OpenGL.GL_LINES);
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, p.NormalizedPosition.Y * Height1, p.NormalizedPosition.Z * VolumeDepth);
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, p.NormalizedPosition.Y * VolumeHeight, p.NormalizedPosition.Z * VolumeDepth);
                                     // The Z indicator drops a line from the position straight down
                                     // to the Z = 0 plane.
-                                    gl.Vertex(p.NormalizedPosition.X * Width1, p.NormalizedPosition.Y * Height1, 0 * VolumeDepth);
+                                    gl.Vertex(p.NormalizedPosition.X * VolumeWidth, p.NormalizedPosition.Y * VolumeHeight, 0 * VolumeDepth);
                                     gl.End();
                                 }
                             }
@@ -477,7 +475,7 @@ namespace __GLPositionDisplayOverlay
                     if (GLPositionDisplayOverlayConfig1.bShowQuads)
                     {
                         gl.PolygonMode (OpenGL.GL_FRONT_AND_BACK, OpenGL.GL_FILL);
-                        double [] SurfaceNormal1 = new double [3];
+                        double [] SurfaceNormal = new double [3];
                         bool bSmoothEdges = true;
 
                         gl.Enable (OpenGL.GL_LIGHTING);
@@ -529,11 +527,11 @@ namespace __GLPositionDisplayOverlay
                                 {
                                     Point3D V1 = p1.NormalizedQuadPositions[1] - p1.NormalizedQuadPositions[0];
                                     Point3D V2 = p1.NormalizedQuadPositions[3] - p1.NormalizedQuadPositions[0];
-                                    SurfaceNormal1[0] = (V1.Y * V2.Z) - (V1.Z * V2.Y);
-                                    SurfaceNormal1[1] = (V1.Z * V2.X) - (V1.X * V2.Z);
-                                    SurfaceNormal1[2] = (V1.X * V2.Y) - (V1.Y * V2.X);
-                                    SurfaceNormal1[0] = -SurfaceNormal1[0]; SurfaceNormal1[1] = -SurfaceNormal1[1]; SurfaceNormal1[2] = -SurfaceNormal1[2];
-                                    ReduceToUnit(ref SurfaceNormal1);
+                                    SurfaceNormal[0] = (V1.Y * V2.Z) - (V1.Z * V2.Y);
+                                    SurfaceNormal[1] = (V1.Z * V2.X) - (V1.X * V2.Z);
+                                    SurfaceNormal[2] = (V1.X * V2.Y) - (V1.Y * V2.X);
+                                    SurfaceNormal[0] = -SurfaceNormal[0]; SurfaceNormal[1] = -SurfaceNormal[1]; SurfaceNormal[2] = -SurfaceNormal[2];
+                                    ReduceToUnit(ref SurfaceNormal);
 
                                     // Quads
                                     double[] v = new double [3];
@@ -541,29 +539,29 @@ namespace __GLPositionDisplayOverlay
                                     // hidden unless bShowAllQuads is set.
                                     if (!p1.bQuadPersists)
                                         p1.bShowQuad = false;
-                                    for (int v1_1 = 0; v1_1 < 4; v1_1++)
+                                    for (int Corner = 0; Corner < 4; Corner++)
                                     {
                                         // Vertices 1 and 2 are blended with the previous quad's
                                         // normal, and vertices 0 and 3 with the next quad's. This
                                         // assumes vertices 1 and 2 form the edge shared with the
                                         // previous quad.
-                                        if (v1_1 == 1 || v1_1 == 2)
+                                        if (Corner == 1 || Corner == 2)
                                         {
-                                            v[0] = SurfaceNormal1[0] + v1[0]; v[1] = SurfaceNormal1[1] + v1[1]; v[2] = SurfaceNormal1[2] + v1[2];
+                                            v[0] = SurfaceNormal[0] + v1[0]; v[1] = SurfaceNormal[1] + v1[1]; v[2] = SurfaceNormal[2] + v1[2];
                                         }
-                                        else if (v1_1 == 0 || v1_1 == 3)
+                                        else if (Corner == 0 || Corner == 3)
                                         {
-                                            v[0] = SurfaceNormal1[0] + v2[0]; v[1] = SurfaceNormal1[1] + v2[1]; v[2] = SurfaceNormal1[2] + v2[2];
+                                            v[0] = SurfaceNormal[0] + v2[0]; v[1] = SurfaceNormal[1] + v2[1]; v[2] = SurfaceNormal[2] + v2[2];
                                         }
                                         else
                                         {
-                                            v[0] = SurfaceNormal1[0]; v[1] = SurfaceNormal1[1]; v[2] = SurfaceNormal1[2];
+                                            v[0] = SurfaceNormal[0]; v[1] = SurfaceNormal[1]; v[2] = SurfaceNormal[2];
                                         }
                                         ReduceToUnit(ref v);
 
                                         gl.Normal(v);
-                                        gl.Color(p1.QuadPositionColors[v1_1].R / 255.0f, p1.QuadPositionColors[v1_1].G / 255.0f, p1.QuadPositionColors[v1_1].B / 255.0f, p1.QuadPositionColors[v1_1].A / 255.0f);
-                                        gl.Vertex(p1.NormalizedQuadPositions[v1_1].X * Width1, p1.NormalizedQuadPositions[v1_1].Y * Height1, p1.NormalizedQuadPositions[v1_1].Z * VolumeDepth);
+                                        gl.Color(p1.QuadPositionColors[Corner].R / 255.0f, p1.QuadPositionColors[Corner].G / 255.0f, p1.QuadPositionColors[Corner].B / 255.0f, p1.QuadPositionColors[Corner].A / 255.0f);
+                                        gl.Vertex(p1.NormalizedQuadPositions[Corner].X * VolumeWidth, p1.NormalizedQuadPositions[Corner].Y * VolumeHeight, p1.NormalizedQuadPositions[Corner].Z * VolumeDepth);
                                     }
                                 }
                             }
@@ -618,13 +616,13 @@ namespace __GLPositionDisplayOverlay
                         gl.Vertex(0, 0, 0);
                         if (ReferencePlaneTexture != null)
                             gl.TexCoord (TextureLocXMax, TextureLocYMax);
-                        gl.Vertex (Width1, 0, 0);
+                        gl.Vertex (VolumeWidth, 0, 0);
                         if (ReferencePlaneTexture != null)
                             gl.TexCoord (TextureLocXMax, TextureLocY);
-                        gl.Vertex (Width1, Height1, 0);
+                        gl.Vertex (VolumeWidth, VolumeHeight, 0);
                         if (ReferencePlaneTexture != null)
                             gl.TexCoord (TextureLocX, TextureLocY);
-                        gl.Vertex (0, Height1, 0);
+                        gl.Vertex (0, VolumeHeight, 0);
 
 
                         gl.End();
@@ -644,9 +642,9 @@ namespace __GLPositionDisplayOverlay
                                       1.0f);
                             gl.Begin(OpenGL.GL_LINE_LOOP);
                             gl.Vertex(0 - lw, 0 - lw, 0);
-                            gl.Vertex(Width1 + lw, 0 - lw, 0);
-                            gl.Vertex(Width1 + lw, Height1 + lw, 0);
-                            gl.Vertex(0 - lw, Height1 + lw, 0);
+                            gl.Vertex(VolumeWidth + lw, 0 - lw, 0);
+                            gl.Vertex(VolumeWidth + lw, VolumeHeight + lw, 0);
+                            gl.Vertex(0 - lw, VolumeHeight + lw, 0);
                             gl.End();
                         }
                     }
@@ -665,14 +663,14 @@ namespace __GLPositionDisplayOverlay
         /// </summary>
         private void ReduceToUnit (ref double[] vector)
         {
-            double length1 = (double) Math.Sqrt (vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
+            double length = Math.Sqrt (vector[0] * vector[0] + vector[1] * vector[1] + vector[2] * vector[2]);
 
-            if (length1 == 0.0f)
-                length1 = 1.0f;
+            if (length == 0.0f)
+                length = 1.0f;
             
-            vector [0] = vector [0] / length1;
-            vector [1] = vector [1] / length1;
-            vector [2] = vector [2] / length1;
+            vector [0] = vector [0] / length;
+            vector [1] = vector [1] / length;
+            vector [2] = vector [2] / length;
         }
         
         /// <summary>
@@ -688,9 +686,9 @@ namespace __GLPositionDisplayOverlay
                 PositionInfoIn.NormalizedLineEndPosition.X = 1.0 - PositionInfoIn.NormalizedLineEndPosition.X;
 
                 // Flip quads
-                for (int p1 = 0; p1 < 4; p1++)
+                for (int c = 0; c < 4; c++)
                 {
-                    PositionInfoIn.NormalizedQuadPositions[p1].X = 1.0 - PositionInfoIn.NormalizedQuadPositions[p1].X;
+                    PositionInfoIn.NormalizedQuadPositions[c].X = 1.0 - PositionInfoIn.NormalizedQuadPositions[c].X;
                 }
             }
 
@@ -700,9 +698,9 @@ namespace __GLPositionDisplayOverlay
                 PositionInfoIn.NormalizedLineEndPosition.Y = 1.0 - PositionInfoIn.NormalizedLineEndPosition.Y;
                 
                 // Flip quads
-                for (int p1 = 0; p1 < 4; p1++)
+                for (int c = 0; c < 4; c++)
                 {
-                    PositionInfoIn.NormalizedQuadPositions[p1].Y = 1.0 - PositionInfoIn.NormalizedQuadPositions[p1].Y;
+                    PositionInfoIn.NormalizedQuadPositions[c].Y = 1.0 - PositionInfoIn.NormalizedQuadPositions[c].Y;
                 }
             }
 
@@ -712,9 +710,9 @@ namespace __GLPositionDisplayOverlay
                 PositionInfoIn.NormalizedLineEndPosition.Z = 1.0 - PositionInfoIn.NormalizedLineEndPosition.Z;
                 
                 // Flip quads
-                for (int p1 = 0; p1 < 4; p1++)
+                for (int c = 0; c < 4; c++)
                 {
-                    PositionInfoIn.NormalizedQuadPositions[p1].Z = 1.0 - PositionInfoIn.NormalizedQuadPositions[p1].Z;
+                    PositionInfoIn.NormalizedQuadPositions[c].Z = 1.0 - PositionInfoIn.NormalizedQuadPositions[c].Z;
                 }
             }
         }
