@@ -24,11 +24,10 @@ namespace Views.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             byte groupIndex;
-            object temp;
             // Only a boxed byte matches; an int index from binding falls through to red.
-            if ((temp = value) is byte)
+            if (value is byte)
             {
-                groupIndex = (byte)temp;
+                groupIndex = (byte)value;
 
                 if (groupIndex < _brushes.Length)
                 {
