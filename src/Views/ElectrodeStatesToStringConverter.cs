@@ -10,19 +10,19 @@ namespace Views
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            byte[] array;
+            byte[] states;
             // Any non-byte-array value, including null, shows the text "error".
-            if ((array = (value as byte[])) != null)
+            if ((states = (value as byte[])) != null)
             {
-                string str = "";
-                foreach (byte b in array)
+                string text = "";
+                foreach (byte b in states)
                 {
                     // X1 is a minimum width, not a limit: values under 16 give one digit, larger
                     // ones two, so the string length varies and cannot be split back per byte,
                     // e.g. {5, 26} gives "51A".
-                    str += string.Format("{0:X1}", b);
+                    text += string.Format("{0:X1}", b);
                 }
-                return str;
+                return text;
             }
 
             return "error";
