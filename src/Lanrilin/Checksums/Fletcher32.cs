@@ -35,17 +35,17 @@ namespace Lanrilin.Checksums
             Array.Copy(DataBuffer, Offset, data, 0, NumBytes);
 
             // Convert to 16-bit array
-            int UintIndex = 0;
-            int DataIndex = 0;
+            int byteIndex = 0;
+            int wordIndex = 0;
             // Example: bytes 01 02 become word 0x0201.
             ushort[] data16 = new ushort[data.Length / 2];
 
-            while (UintIndex < data.Length)
+            while (byteIndex < data.Length)
             {
-                data16[DataIndex] = data[UintIndex];
-                data16[DataIndex] |= (ushort)(((ushort)data[UintIndex + 1]) << 8);
-                UintIndex += 2;
-                DataIndex++;
+                data16[wordIndex] = data[byteIndex];
+                data16[wordIndex] |= (ushort)(((ushort)data[byteIndex + 1]) << 8);
+                byteIndex += 2;
+                wordIndex++;
             }
 
             UInt32 lsb = 0xFFFF;
