@@ -80,7 +80,7 @@ namespace IxmeDor
 
                     // Example: ticks summing to 20,000,000 over 10 slots with Frequency 10,000,000
                     // gives 0.2 seconds.
-                    return ((double)accumulatedTicks / (double)_recordArray.Length) / ticksPerSecond;
+                    return (accumulatedTicks / (double)_recordArray.Length) / ticksPerSecond;
                 }
         }
 

@@ -43,7 +43,7 @@ namespace Lanrilin.Checksums
             while (byteIndex < data.Length)
             {
                 data16[wordIndex] = data[byteIndex];
-                data16[wordIndex] |= (ushort)(((ushort)data[byteIndex + 1]) << 8);
+                data16[wordIndex] |= (ushort)(data[byteIndex + 1] << 8);
                 byteIndex += 2;
                 wordIndex++;
             }
@@ -58,13 +58,13 @@ namespace Lanrilin.Checksums
             // reductions.
             while (NumBytes > 0)
             {
-                tlen = NumBytes > 360 ? (int)360 : (int)NumBytes;
+                tlen = NumBytes > 360 ? 360 : (int)NumBytes;
                 NumBytes -= (ushort)tlen;
                 
                 do 
                 {
                     // An odd count adds the padded word and takes tlen to -1, ending the loop.
-                    lsb += (UInt32)data16[index++];
+                    lsb += data16[index++];
                     msb += lsb;
                     tlen  -= 2;
 
