@@ -38,8 +38,8 @@ namespace BootLoaderI2cHID
             if (s.Length > 0 && s[0] == ':')
             {
                 byte b;
-                UInt32 cs = 0;
-                LinkedList<byte> list = new LinkedList<byte>();
+                UInt32 checksum = 0;
+                LinkedList<byte> lineBytes = new LinkedList<byte>();
                 
                 // Each pair of hex digits after ':' becomes one byte; an odd digit count makes s[i
                 // + 1] run past the end and throw.
@@ -48,47 +48,47 @@ namespace BootLoaderI2cHID
                     b = (byte)(byte.Parse(s[i].ToString(), NumberStyles.HexNumber) << 4);
                     b = (byte)(b | byte.Parse(s[i + 1].ToString(), NumberStyles.HexNumber));
 
-                    list.AddLast(b);
+                    lineBytes.AddLast(b);
                 }
 
-                if (list.Count > 0)
+                if (lineBytes.Count > 0)
                 {
                     b = 0;
                     // Sums every byte except the last, which is the checksum.
-                    for (int j = 0; j < (list.Count - 1); j++)
+                    for (int j = 0; j < (lineBytes.Count - 1); j++)
                     {                        
-                        cs += list.ElementAt<byte>(j);
+                        checksum += lineBytes.ElementAt<byte>(j);
                     }
 
-                    cs = cs & 0xFF;
+                    checksum = checksum & 0xFF;
                     // Two's complement of the low byte: sum 0x3C gives 0xC4, matching a line whose
                     // final byte is 0xC4.
-                    cs = ~cs + 1;
-                    cs = cs & 0xFF;
+                    checksum = ~checksum + 1;
+                    checksum = checksum & 0xFF;
 
-                    valid = (cs == list.Last<byte>());
+                    valid = (checksum == lineBytes.Last<byte>());
                     if (valid)
                     {
-                        list.RemoveFirst();
-                        address = list.First();
-                        list.RemoveFirst();
+                        lineBytes.RemoveFirst();
+                        address = lineBytes.First();
+                        lineBytes.RemoveFirst();
                         address = address << 8;
-                        address = address | list.First();
-                        list.RemoveFirst();
+                        address = address | lineBytes.First();
+                        lineBytes.RemoveFirst();
                         // Adds both the segment and linear offsets, so a file mixing the two
                         // address record types gets both applied.
                         address += (segmentAddress + extendedAddress);
-                        rtype = (RecordType)list.First();
-                        list.RemoveFirst();
+                        rtype = (RecordType)lineBytes.First();
+                        lineBytes.RemoveFirst();
 
                         switch (rtype)
                         {
                             case RecordType.data:
                                 // Removes the trailing checksum so buf holds only payload bytes.
-                                list.RemoveLast();
-                                foreach (byte li in list)
+                                lineBytes.RemoveLast();
+                                foreach (byte dataByte in lineBytes)
                                 {
-                                    buf.Add(li);
+                                    buf.Add(dataByte);
                                 }
                                 break;
 
@@ -96,31 +96,31 @@ namespace BootLoaderI2cHID
                                 break;
 
                             case RecordType.extended_segment_address:
-                                segmentAddress = list.First();
+                                segmentAddress = lineBytes.First();
                                 segmentAddress = segmentAddress << 8;
-                                list.RemoveFirst();
-                                segmentAddress = segmentAddress | list.First();
+                                lineBytes.RemoveFirst();
+                                segmentAddress = segmentAddress | lineBytes.First();
                                 // Segment value is shifted by 4 bits: 0x1000 becomes 0x10000.
                                 segmentAddress = segmentAddress * 16;
                                 break;
 
                             case RecordType.start_segment_address:
                                 // The four data bytes hold the start address.
-                                buf.AddRange(list.Take(4));
+                                buf.AddRange(lineBytes.Take(4));
                                 break;
 
                             case RecordType.extended_linear_address:
-                                extendedAddress = list.First();
+                                extendedAddress = lineBytes.First();
                                 extendedAddress = extendedAddress << 8;
-                                list.RemoveFirst();
-                                extendedAddress = extendedAddress | list.First();
+                                lineBytes.RemoveFirst();
+                                extendedAddress = extendedAddress | lineBytes.First();
                                 // Upper 16 address bits: 0x0001 becomes 0x00010000.
                                 extendedAddress = extendedAddress << 16;
                                 break;
 
                             case RecordType.start_linear_address:
                                 // The four data bytes hold the start address.
-                                buf.AddRange(list.Take(4));
+                                buf.AddRange(lineBytes.Take(4));
                                 break;
 
                             default:
