@@ -30,8 +30,8 @@ namespace Flagstone.IO
 
         public static string GetOnlyPath(string fileWithPath)
         {
-            string fileName = fileWithPath;
-            int slashIndex = fileName.LastIndexOf("\\");
+            string path = fileWithPath;
+            int slashIndex = path.LastIndexOf("\\");
 
             // With no backslash there is no folder part, so the result is empty rather than the
             // input.
@@ -39,12 +39,12 @@ namespace Flagstone.IO
             {
                 return string.Empty;
             }
-            else if (slashIndex < fileName.Length)
+            else if (slashIndex < path.Length)
             {
-                fileName = fileName.Substring(0, slashIndex);
+                path = path.Substring(0, slashIndex);
             }
 
-            return fileName;
+            return path;
         }
             
         public static string GetAssemblyName()
