@@ -18,8 +18,8 @@ namespace Lanrilin.Common.ValueConverters
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A value that is not a bool or null throws an InvalidCastException.
-            Nullable<bool> reg = (Nullable<bool>)value;
-            return reg == true;
+            Nullable<bool> nullableValue = (Nullable<bool>)value;
+            return nullableValue == true;
         }
     }
 }
