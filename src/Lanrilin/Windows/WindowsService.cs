@@ -115,27 +115,27 @@ namespace Lanrilin.Windows
         public void ShowOkMessageBox(string caption, string message, MessageBoxIcon icon)
         {
             // Only Info, Error and Warning map to an image; any other value shows no icon.
-            MessageBoxImage winFormsIcon = MessageBoxImage.None;
+            MessageBoxImage image = MessageBoxImage.None;
 
             switch (icon)
             {
                 case MessageBoxIcon.Info:
-                    winFormsIcon = MessageBoxImage.Asterisk;
+                    image = MessageBoxImage.Asterisk;
                     break;
 
                 case MessageBoxIcon.Error:
-                    winFormsIcon = MessageBoxImage.Hand;
+                    image = MessageBoxImage.Hand;
                     break;
 
                 case MessageBoxIcon.Warning:
-                    winFormsIcon = MessageBoxImage.Warning;
+                    image = MessageBoxImage.Warning;
                     break;
 
                 default:
                     break;
             }
 
-            MessageBox.Show(message, caption, MessageBoxButton.OK, winFormsIcon);
+            MessageBox.Show(message, caption, MessageBoxButton.OK, image);
         }
 
         /// <summary>
