@@ -36,8 +36,7 @@ namespace IxmeDor
         private static string GetTimeStamp()
         {
             // mm:ss without hours repeats every hour; FFF drops trailing zeros, so width varies.
-            string timeStamp = DateTime.Now.ToString("mm:ss.FFF") + " - ";
-            return timeStamp;
+            return DateTime.Now.ToString("mm:ss.FFF") + " - ";
         }
         #endregion
     }
