@@ -13,7 +13,7 @@ namespace SYBERIO
         private Stopwatch FPS_StopWatch;
         private int PulseCount;
 
-        private double CurrrentFPS;
+        private double CurrentFPS;
 
         public FPSMonitor() 
         {
@@ -26,7 +26,7 @@ namespace SYBERIO
             FPS_StopWatch.Reset();
             FPS_StopWatch.Start();
             PulseCount = 0;
-            CurrrentFPS = 0;
+            CurrentFPS = 0;
         }
 
         public void FramePulse() 
@@ -39,7 +39,7 @@ namespace SYBERIO
                 FPS_StopWatch.Restart();
                 // Example: 30 pulses over 1000 ms gives 30.0; the pulse that crosses the boundary
                 // counts in the next window.
-                this.CurrrentFPS = PulseCount * 1000.0 / ElapsedTime;
+                this.CurrentFPS = PulseCount * 1000.0 / ElapsedTime;
 
                 // Add the current pulse to the clean count
                 PulseCount = 1;
@@ -52,7 +52,7 @@ namespace SYBERIO
 
         public double FPS
         {
-            get { return CurrrentFPS; }
+            get { return CurrentFPS; }
         }
 
     }//Class_End
@@ -67,7 +67,7 @@ namespace SYBERIO
         private Stopwatch FPS_StopWatch;
         private int PulseCount;
 
-        private double CurrrentFPS;
+        private double CurrentFPS;
 
         public FPSMonitorAsync()
         {
@@ -86,7 +86,7 @@ namespace SYBERIO
             FPS_StopWatch.Restart();
             // Uses the measured elapsed time, not the nominal 1000 ms, because dispatcher ticks
             // can arrive late.
-            this.CurrrentFPS = PulseCount * 1000.0 / ElapsedTime;
+            this.CurrentFPS = PulseCount * 1000.0 / ElapsedTime;
 
             PulseCount = 0;
         }
@@ -96,7 +96,7 @@ namespace SYBERIO
             FPS_StopWatch.Reset();
             FPS_StopWatch.Start();
             PulseCount = 0;
-            CurrrentFPS = 0;
+            CurrentFPS = 0;
 
             Timer.Start();
         }
@@ -108,7 +108,7 @@ namespace SYBERIO
 
         public double FPS
         {
-            get { return CurrrentFPS; }
+            get { return CurrentFPS; }
         }
 
     }//Class_End
