@@ -67,7 +67,7 @@ namespace ViewModels
         /// </summary>
         public RelayCommand OpenDatalyzerCommand
         {
-            get { return _openDatalyzerCommand ?? (_openDatalyzerCommand = new RelayCommand(param => DeviceInteractionVM.Datalyzer.CreateDatalyzerwindow(), predicate => true)); }
+            get { return _openDatalyzerCommand ?? (_openDatalyzerCommand = new RelayCommand(param => DeviceInteractionVM.Datalyzer.CreateDatalyzerWindow(), predicate => true)); }
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Lanrilin.App.Datalyzer
         /// <summary>
         /// Blocks until the viewer window closes, because ShowDialog is modal.
         /// </summary>
-        public void CreateDatalyzerwindow()
+        public void CreateDatalyzerWindow()
         {
             DatalyzerWindow DWindow = new DatalyzerWindow(this);
             DWindow.ShowDialog();
