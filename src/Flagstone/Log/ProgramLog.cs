@@ -19,7 +19,7 @@ namespace Flagstone.Log
         private bool _logBasic = false;
         private bool _logMedium = false;
         private bool _logExtensive = false;
-        private string _assemblyPath = string.Empty;
+        private string _baseFolderPath = string.Empty;
         private string _progName = string.Empty;
         private string _dirName = string.Empty;
         private ProgramLogBaseFolder _baseLogPath = ProgramLogBaseFolder.AssemblyPath;
@@ -33,7 +33,7 @@ namespace Flagstone.Log
         /// </summary>
         private ProgramLog()
         {
-            // Goes through the property setter so _assemblyPath is filled from the entry assembly
+            // Goes through the property setter so _baseFolderPath is filled from the entry assembly
             // folder at construction.
             this.BaseLogPath = ProgramLogBaseFolder.AssemblyPath;
         }
@@ -83,19 +83,19 @@ namespace Flagstone.Log
                     case ProgramLogBaseFolder.AssemblyPath:
                         // GetAssemblyPath returns null when there is no entry assembly;
                         // concatenation then yields just a backslash.
-                        _assemblyPath = Flagstone.IO.Directory.GetAssemblyPath() + "\\";
+                        _baseFolderPath = Flagstone.IO.Directory.GetAssemblyPath() + "\\";
                         break;
                     case ProgramLogBaseFolder.AppDataPath:
-                        _assemblyPath = Flagstone.IO.Directory.GetAppDataPath() + "\\";
+                        _baseFolderPath = Flagstone.IO.Directory.GetAppDataPath() + "\\";
                         break;
                     case ProgramLogBaseFolder.ProgramDataPath:
-                        _assemblyPath = Flagstone.IO.Directory.GetProgramDataPath() + "\\";
+                        _baseFolderPath = Flagstone.IO.Directory.GetProgramDataPath() + "\\";
                         break;
                     case ProgramLogBaseFolder.MyDocumentsPath:
-                        _assemblyPath = Flagstone.IO.Directory.GetMyDocumentsPath() + "\\";
+                        _baseFolderPath = Flagstone.IO.Directory.GetMyDocumentsPath() + "\\";
                         break;
                     default:
-                        _assemblyPath = string.Empty;
+                        _baseFolderPath = string.Empty;
                         break;                
                 }            
             }
@@ -278,13 +278,13 @@ namespace Flagstone.Log
                 dateString += dateTime.Day.ToString();
 
                 // forms the complete path
-                path = _assemblyPath + _dirName + filename + "_" + dateString + ".txt";
+                path = _baseFolderPath + _dirName + filename + "_" + dateString + ".txt";
 
                 // Creating the folder on every write keeps logging working if the folder is
                 // deleted while running.
-                if (!System.IO.Directory.Exists(_assemblyPath + _dirName))
+                if (!System.IO.Directory.Exists(_baseFolderPath + _dirName))
                 {
-                    System.IO.Directory.CreateDirectory(_assemblyPath + _dirName);
+                    System.IO.Directory.CreateDirectory(_baseFolderPath + _dirName);
                 }
 
                 // for thread safty
