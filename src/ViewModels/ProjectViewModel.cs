@@ -20,7 +20,7 @@ namespace ViewModels
 
         private CustomMeasSystemData _SystemData;
         private byte _MaxNumMeas;
-        private byte _MaxNumFrames;
+        private byte _MaxNumGroups;
         private GlobalInfoViewModel _GlobalInfoViewModel;
 
         private ObservableCollection<GroupInfoViewModel> _GroupInfoViewModels = new ObservableCollection<GroupInfoViewModel>();
@@ -42,7 +42,7 @@ namespace ViewModels
             SystemData = systemData;
 
             // Both limits are cast to byte, so values above 255 wrap; for example 300 becomes 44.
-            MaxNumFrames = (byte)this.SystemData.MaxNumGroups;
+            MaxNumGroups = (byte)this.SystemData.MaxNumGroups;
             MaxNumMeas = (byte)this.SystemData.MaxNumMeas;
 
             if (_project != null)
@@ -170,13 +170,13 @@ namespace ViewModels
             }
         }
 
-        public byte MaxNumFrames
+        public byte MaxNumGroups
         {
-            get { return _MaxNumFrames; }
+            get { return _MaxNumGroups; }
             set
             {
-                _MaxNumFrames = value;
-                OnPropertyChanged("MaxNumFrames");
+                _MaxNumGroups = value;
+                OnPropertyChanged("MaxNumGroups");
             }
         }
 
